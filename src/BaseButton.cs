@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public delegate void BaseButtonEvent();
+
+public enum BaseButtonEventType
+{
+	Drag,
+	Click,
+	MouseExit,
+	MouseEnter,
+	MouseUp,
+	BeginDrag,
+	EndDrag,
+}

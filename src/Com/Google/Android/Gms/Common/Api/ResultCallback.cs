@@ -1,0 +1,10 @@
+using UnityEngine;
+using Com.Google.Android.Gms.Common.Api;
+
+namespace Com.Google.Android.Gms.Common.Api
+{
+	public interface ResultCallback<R> where R : global::Com.Google.Android.Gms.Common.Api.Result
+	{
+		void onResult(R arg_Result_1);
+	}
+}

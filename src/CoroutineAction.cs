@@ -1,0 +1,5 @@
+public delegate void CoroutineAction();
+
+public delegate bool CoroutineCondition();
+
+public delegate bool CoroutineCondition<T>(T obj);

@@ -1,0 +1,1 @@
+public delegate bool FilterHandler<T>(T item);

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IDragable 
+{
+	Rigidbody2D body { get; set; }
+
+	void Drag(float gain);
+}

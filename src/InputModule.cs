@@ -1,0 +1,5 @@
+public enum InputModule : int
+{
+Mouse = 0, 
+Touch = 1,
+}

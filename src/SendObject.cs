@@ -1,0 +1,3 @@
+public delegate T SendObject<T> ();
+
+public delegate T SendObject<T, T1> (T1 parameter);

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace ZALTANO{
+    public class ZALTANONavigation : MonoBehaviour {
+    }
+}
