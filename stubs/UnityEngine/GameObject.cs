@@ -1,0 +1,200 @@
+// Stand-in for UnityEngine.GameObject: a named object in a scene holding a Transform and components,
+// with its own active state, layer and tag. Lifecycle calls go through StandIn.Engine.
+using System;
+using System.Collections.Generic;
+using StandIn;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> m_components = new List<Component>();
+        internal Transform m_transform;
+        internal bool m_activeSelf = true;
+        internal bool m_dontDestroy;
+        internal bool m_isAsset;
+        internal int m_layer;
+        internal string m_tag = "Untagged";
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name) : this(name, new Type[0]) { }
+
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            Type transformType = Array.Exists(components, t => typeof(RectTransform).IsAssignableFrom(t)) ? typeof(RectTransform) : typeof(Transform);
+            m_transform = (Transform)Engine.NewComponent(transformType, this);
+            m_components.Add(m_transform);
+            Engine.RegisterRoot(this);
+            foreach (Type t in components)
+                if (!typeof(Transform).IsAssignableFrom(t)) AddComponent(t);
+        }
+
+        internal GameObject(string name, Transform transform)
+        {
+            this.name = name;
+            m_transform = transform;
+        }
+
+        public Transform transform { get { return m_transform; } }
+        public GameObject gameObject { get { return this; } }
+
+        public int layer { get { return m_layer; } set { m_layer = value; } }
+
+        public string tag { get { return m_tag; } set { m_tag = value; } }
+
+        public bool CompareTag(string tag) { return m_tag == tag; }
+
+        public bool activeSelf { get { return m_activeSelf; } }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                for (Transform t = m_transform; t != null; t = t.parent)
+                    if (!t.gameObject.m_activeSelf) return false;
+                return true;
+            }
+        }
+
+
+
+        public void SetActive(bool value)
+        {
+            if (m_activeSelf == value) return;
+            bool wasActive = activeInHierarchy;
+            m_activeSelf = value;
+            bool isActive = activeInHierarchy;
+            if (wasActive != isActive) Engine.OnActiveChanged(this, isActive);
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component AddComponent(Type type)
+        {
+            foreach (object attr in type.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                RequireComponent req = (RequireComponent)attr;
+                foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                    if (r != null && GetComponent(r) == null && !typeof(Transform).IsAssignableFrom(r)) AddComponent(r);
+            }
+            Component c = Engine.NewComponent(type, this);
+            m_components.Add(c);
+            Engine.OnComponentAdded(c);
+            return c;
+        }
+
+        public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
+
+        public Component GetComponent(Type type)
+        {
+            foreach (Component c in m_components)
+                if (!c.m_destroyed && type.IsInstanceOfType(c)) return c;
+            return null;
+        }
+
+        public Component GetComponent(string type)
+        {
+            foreach (Component c in m_components)
+                if (!c.m_destroyed && c.GetType().Name == type) return c;
+            return null;
+        }
+
+        public T[] GetComponents<T>() { return Collect<T>(false, true, false); }
+        public Component[] GetComponents(Type type) { return Array.ConvertAll(Collect<object>(false, true, false, type), o => (Component)o); }
+        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
+
+        public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
+        public T GetComponentInChildren<T>(bool includeInactive) { T[] all = Collect<T>(true, includeInactive, false); return all.Length > 0 ? all[0] : default(T); }
+        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
+        public Component GetComponentInChildren(Type type, bool includeInactive) { object[] all = Collect<object>(true, includeInactive, false, type); return all.Length > 0 ? (Component)all[0] : null; }
+        public T[] GetComponentsInChildren<T>() { return Collect<T>(true, false, false); }
+        public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(true, includeInactive, false); }
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(Collect<T>(true, includeInactive, false)); }
+        public void GetComponentsInChildren<T>(List<T> result) { GetComponentsInChildren(false, result); }
+
+        public T GetComponentInParent<T>() { T[] all = Collect<T>(false, false, true); return all.Length > 0 ? all[0] : default(T); }
+        public Component GetComponentInParent(Type type) { object[] all = Collect<object>(false, false, true, type); return all.Length > 0 ? (Component)all[0] : null; }
+        public T[] GetComponentsInParent<T>() { return Collect<T>(false, false, true); }
+        public T[] GetComponentsInParent<T>(bool includeInactive) { return Collect<T>(false, includeInactive, true); }
+
+        // Children are searched depth first, the object itself first; parents from the object up.
+        // Without includeInactive, objects that are not active in the hierarchy are skipped.
+        T[] Collect<T>(bool children, bool includeInactive, bool parents, Type type = null)
+        {
+            type = type ?? typeof(T);
+            List<T> result = new List<T>();
+            if (parents)
+            {
+                for (Transform t = m_transform; t != null; t = t.parent)
+                    if (includeInactive || t.gameObject.activeInHierarchy) AddOwn(t.gameObject, type, result);
+            }
+            else if (children) Walk(this, type, includeInactive, result);
+            else AddOwn(this, type, result);
+            return result.ToArray();
+        }
+
+        static void AddOwn<T>(GameObject go, Type type, List<T> result)
+        {
+            foreach (Component c in go.m_components)
+                if (!c.m_destroyed && type.IsInstanceOfType(c)) result.Add((T)(object)c);
+        }
+
+        static void Walk<T>(GameObject go, Type type, bool includeInactive, List<T> result)
+        {
+            if (!includeInactive && !go.activeInHierarchy) return;
+            AddOwn(go, type, result);
+            foreach (Transform child in go.m_transform.m_children.ToArray())
+                Walk(child.gameObject, type, includeInactive, result);
+        }
+
+        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
+        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
+
+        public void SendMessage(string methodName, object value, SendMessageOptions options)
+        {
+            bool received = false;
+            foreach (Component c in m_components.ToArray())
+                if (c is MonoBehaviour mb && !mb.m_destroyed && Engine.CallMessage(mb, methodName, value)) received = true;
+            if (!received && options == SendMessageOptions.RequireReceiver)
+                Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
+        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>())
+                Engine.CallMessage(mb, methodName, value);
+        }
+
+        public static GameObject Find(string name)
+        {
+            foreach (GameObject root in Engine.Roots())
+            {
+                Transform found = name.Contains("/") ? root.transform.Find(name.Substring(name.IndexOf('/') + 1)) : null;
+                if (found == null) found = Transform.FindDeep(root.transform, name, true);
+                if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
+            }
+            return null;
+        }
+
+        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            GameObject[] all = FindGameObjectsWithTag(tag);
+            return all.Length > 0 ? all[0] : null;
+        }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            List<GameObject> list = new List<GameObject>();
+            foreach (Transform t in Engine.FindObjects(typeof(Transform), false))
+                if (t.gameObject.m_tag == tag) list.Add(t.gameObject);
+            return list.ToArray();
+        }
+    }
+
+    public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
+}
