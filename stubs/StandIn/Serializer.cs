@@ -184,7 +184,7 @@ namespace StandIn
                 return copy;
             }
             if (t.IsValueType || (!Serializable(t) && t.Assembly != s_stubs)) return value;
-            object clone = Activator.CreateInstance(t, true);
+            object clone = JsonUtility.New(t);
             for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
                 foreach (FieldInfo f in bt.GetFields(Fields))
                 {

@@ -34,7 +34,7 @@ namespace UnityEngine
         public static object FromJson(string json, Type type)
         {
             if (string.IsNullOrEmpty(json)) return null;
-            object obj = Activator.CreateInstance(type, true);
+            object obj = New(type);
             FromJsonOverwrite(json, obj);
             return obj;
         }
@@ -98,7 +98,7 @@ namespace UnityEngine
                 w.WriteEndArray();
                 return;
             }
-            WriteObject(w, v ?? Activator.CreateInstance(type, true), depth);
+            WriteObject(w, v ?? New(type), depth);
         }
 
         static void ReadObject(JsonElement e, object obj)
@@ -137,7 +137,7 @@ namespace UnityEngine
                 foreach (object item in items) list.Add(item);
                 return list;
             }
-            object target = current ?? Activator.CreateInstance(type, true);
+            object target = current ?? New(type);
             ReadObject(v, target);
             return target;
         }
@@ -145,8 +145,14 @@ namespace UnityEngine
         static object Default(Type t)
         {
             if (t == typeof(string)) return "";
-            if (t.IsValueType) return Activator.CreateInstance(t);
-            return Activator.CreateInstance(t, true);
+            return New(t);
+        }
+
+        // Unity's serializer makes objects without a parameterless constructor uninitialised.
+        internal static object New(Type t)
+        {
+            if (t.IsValueType || t.GetConstructor(Flags, null, Type.EmptyTypes, null) != null) return Activator.CreateInstance(t, true);
+            return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
         }
     }
 }
