@@ -112,6 +112,7 @@ namespace StandIn
             c.m_gameObject = go;
             if (c is MonoBehaviour mb)
             {
+                Serializer.FillDefaults(mb);
                 s_scripts.Add(mb);
                 s_state[mb] = new ScriptState { order = s_created++ };
                 s_scriptsDirty = true;
@@ -125,6 +126,13 @@ namespace StandIn
             if (ctor == null) throw new MissingMethodException(type.Name + " has no parameterless constructor");
             try { return ctor.Invoke(null); }
             catch (TargetInvocationException e) { throw e.InnerException; }
+        }
+
+        internal static bool RequiresRectTransform(Type type)
+        {
+            foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
+                if (r.m_Type0 == typeof(RectTransform) || r.m_Type1 == typeof(RectTransform) || r.m_Type2 == typeof(RectTransform)) return true;
+            return false;
         }
 
         internal static void OnComponentAdded(Component c)
@@ -568,6 +576,9 @@ namespace StandIn
             onFrameStart = null;
             onFrameEnd = null;
             Time.Reset();
+            Input.Clear();
+            AudioListener.pause = false;
+            AudioListener.volume = 1f;
         }
     }
 }

@@ -94,6 +94,19 @@ namespace StandIn
             return go;
         }
 
+        /// <summary>As Unity's serializer leaves them on a new script: no null string, array, list or [Serializable] class.</summary>
+        internal static void FillDefaults(MonoBehaviour mb)
+        {
+            foreach (FieldInfo f in SerializedFields(mb.GetType(), false))
+            {
+                Type t = f.FieldType;
+                if (f.GetValue(mb) != null || typeof(Object).IsAssignableFrom(t) || t.IsValueType) continue;
+                if (t == typeof(string)) f.SetValue(mb, "");
+                else if (t.IsArray) f.SetValue(mb, Array.CreateInstance(t.GetElementType(), 0));
+                else f.SetValue(mb, JsonUtility.New(t));
+            }
+        }
+
         static Object CloneAsset(Object original)
         {
             Object copy = (Object)Activator.CreateInstance(original.GetType(), true);

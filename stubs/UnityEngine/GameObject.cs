@@ -79,10 +79,28 @@ namespace UnityEngine
                 foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (r != null && GetComponent(r) == null && !typeof(Transform).IsAssignableFrom(r)) AddComponent(r);
             }
+            if (!(m_transform is RectTransform) && Engine.RequiresRectTransform(type)) UseRectTransform();
             Component c = Engine.NewComponent(type, this);
             m_components.Add(c);
             Engine.OnComponentAdded(c);
             return c;
+        }
+
+        // UI components bring a RectTransform, which takes the place of the plain Transform.
+        void UseRectTransform()
+        {
+            Transform old = m_transform;
+            RectTransform rt = (RectTransform)Engine.NewComponent(typeof(RectTransform), this);
+            rt.m_localPosition = old.m_localPosition;
+            rt.m_localRotation = old.m_localRotation;
+            rt.m_localScale = old.m_localScale;
+            rt.m_parent = old.m_parent;
+            if (old.m_parent != null) old.m_parent.m_children[old.m_parent.m_children.IndexOf(old)] = rt;
+            rt.m_children.AddRange(old.m_children);
+            foreach (Transform c in old.m_children) c.m_parent = rt;
+            m_components[0] = rt;
+            m_transform = rt;
+            old.m_destroyed = true;
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
