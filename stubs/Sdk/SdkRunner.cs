@@ -1,0 +1,52 @@
+// Not a Unity or SDK type: the hidden helper the SDK stand-ins run on. A DontDestroyOnLoad object made
+// on demand runs their delayed answers (an ad that loads the next frame, closes a second later) as
+// coroutines in StandIn.Engine's frames, and counts Engine.Reset calls so their static state starts afresh.
+using System;
+using System.Collections;
+using UnityEngine;
+
+namespace StandIn
+{
+    /// <summary>Settings of the SDK stand-ins the host may change.</summary>
+    public static class Sdk
+    {
+        /// <summary>How long a shown ad (interstitial or video) stays on screen before it closes, in unscaled seconds.</summary>
+        public static float adSeconds = 1f;
+    }
+
+    internal sealed class SdkRunner : MonoBehaviour
+    {
+        static SdkRunner s_runner;
+        static int s_generation;
+
+        /// <summary>Goes up each time Engine.Reset has cleared the scene (and the runner with it).</summary>
+        internal static int Generation { get { Get(); return s_generation; } }
+
+        static SdkRunner Get()
+        {
+            if (!s_runner)
+            {
+                if ((object)s_runner != null) s_generation++;
+                GameObject go = new GameObject("SDK stand-ins");
+                go.hideFlags = HideFlags.HideAndDontSave;
+                DontDestroyOnLoad(go);
+                s_runner = go.AddComponent<SdkRunner>();
+            }
+            return s_runner;
+        }
+
+        /// <summary>Runs action after the given seconds of unscaled time, or the next frame for 0.</summary>
+        internal static void After(float seconds, Action action)
+        {
+            SdkRunner r = Get();
+            r.StartCoroutine(Run(seconds, action));
+        }
+
+        static IEnumerator Run(float seconds, Action action)
+        {
+            if (seconds > 0f) yield return new WaitForSecondsRealtime(seconds);
+            else yield return null;
+            action();
+        }
+    }
+}

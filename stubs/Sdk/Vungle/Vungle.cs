@@ -1,0 +1,67 @@
+// Stand-in for the Vungle SDK (global Vungle class): rewarded videos of a plain ad network. After
+// init, a video is ready from the next frame on while the device has internet. playAdWithOptions plays
+// it: onAdStartedEvent and "ad: vungle video shown"; after StandIn.Sdk.adSeconds of unscaled time the
+// video ends by itself, watched to the end (onAdFinishedEvent with IsCompletedView, "ad: vungle video
+// closed"), and the next one is ready the frame after.
+using System;
+using System.Collections.Generic;
+using StandIn;
+using UnityEngine;
+
+public static class Vungle
+{
+    static int s_generation = -1;
+    static bool s_initialized, s_playing;
+    static int s_readyFrame;
+
+    public static event Action onAdStartedEvent;
+    public static event Action<AdFinishedEventArgs> onAdFinishedEvent;
+
+    static void Fresh()
+    {
+        int g = SdkRunner.Generation;
+        if (g == s_generation) return;
+        s_generation = g;
+        s_initialized = s_playing = false;
+    }
+
+    public static void init(string androidAppId, string iosAppId, string winAppId)
+    {
+        Fresh();
+        if (s_initialized) return;
+        s_initialized = true;
+        s_readyFrame = Time.frameCount + 1;
+        Log.Write("ad", "vungle initialized");
+    }
+
+    public static bool isAdvertAvailable()
+    {
+        Fresh();
+        return s_initialized && !s_playing && Time.frameCount >= s_readyFrame
+            && Application.internetReachability != NetworkReachability.NotReachable;
+    }
+
+    public static void playAdWithOptions(Dictionary<string, object> options)
+    {
+        if (!isAdvertAvailable()) return;
+        s_playing = true;
+        Log.Write("ad", "vungle video shown");
+        if (onAdStartedEvent != null) onAdStartedEvent();
+        float seconds = StandIn.Sdk.adSeconds;
+        SdkRunner.After(seconds, () =>
+        {
+            s_playing = false;
+            s_readyFrame = Time.frameCount + 1;
+            Log.Write("ad", "vungle video closed");
+            if (onAdFinishedEvent != null)
+                onAdFinishedEvent(new AdFinishedEventArgs { IsCompletedView = true, TimeWatched = seconds, TotalDuration = seconds });
+        });
+    }
+}
+
+public class AdFinishedEventArgs : EventArgs
+{
+    public bool IsCompletedView { get; set; }
+    public double TimeWatched { get; set; }
+    public double TotalDuration { get; set; }
+}
