@@ -6,7 +6,6 @@ using System.Linq;
 using UnityEngine.UI;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using BlockPictureAISpace;
 
 public class InterfaceUtilily : MonoBehaviour {
     #region Switches

@@ -1,7 +1,7 @@
 using System.Collections;
 using UnityEngine;
 
-public class Controller : MonoBehaviour
+public class Player : MonoBehaviour
 {
     protected class GorePart
     {

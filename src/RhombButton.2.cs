@@ -6,7 +6,7 @@ using System;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-public class RhombButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
+public partial class RhombButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler {
     public float pressedScale = 0.8f;
 
 	public bool animate = true;

@@ -29,7 +29,7 @@ public class SaveData
     }
     public bool muteSound;
 	public bool muteEffects;
-    public SoundSetting soundSettings;
+    public SoundSetting soundSettings = new SoundSetting();
 	public bool noShadows;
     public bool useHalloweenTheme = true;
 	

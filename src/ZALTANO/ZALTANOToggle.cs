@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using Game;
+using static Game;
 using UnityEngine;
 using UnityEngine.UI;
 
