@@ -105,10 +105,10 @@ public sealed class GameOverScreen : ZALTANOPanel {
     }
 
     public ButtonPanel(RectTransform panel, Sprite offSprite) : base(panel){
-      buttonImage = panel.GetComponentInChildren<RhombButton>().GetComponent<Image>();
+      buttonImage = panel.GetComponentInChildren<RhombButton>(true).GetComponent<Image>();
       onSprite = buttonImage.sprite;
       this.offSprite = offSprite;
-      text = panel.GetComponentInChildren<Text>();
+      text = panel.GetComponentInChildren<Text>(true);
       button = buttonImage.rectTransform;
       buttonIconRect = panel.FindChild("icon").GetComponent<RectTransform>();
     }

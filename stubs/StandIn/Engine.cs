@@ -321,7 +321,8 @@ namespace StandIn
         public static void LogException(Exception e)
         {
             exceptionCount++;
-            Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace);
+            string[] stack = (e.StackTrace ?? "").Split('\n');
+            Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + string.Join("\n", stack, 0, Math.Min(3, stack.Length)));
         }
 
         // --- Coroutines ---

@@ -148,7 +148,13 @@ namespace UnityEngine
                 for (Transform t = m_transform; t != null; t = t.parent)
                     if (includeInactive || t.gameObject.activeInHierarchy) AddOwn(t.gameObject, type, result);
             }
-            else if (children) Walk(this, type, includeInactive, result);
+            else if (children)
+            {
+                // The object itself is always searched; its children only when active, unless includeInactive.
+                AddOwn(this, type, result);
+                foreach (Transform child in m_transform.m_children.ToArray())
+                    Walk(child.gameObject, type, includeInactive, result);
+            }
             else AddOwn(this, type, result);
             return result.ToArray();
         }
