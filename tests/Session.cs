@@ -9,7 +9,7 @@ using System.Runtime.Loader;
 
 public sealed class Session : IDisposable
 {
-    static readonly string[] Own = { "Game", "Stubs", "StbImageWriteSharp" };
+    static readonly string[] Own = { "Game", "Stubs", "StbImageWriteSharp", "Game.Tests" };
 
     sealed class Context : AssemblyLoadContext
     {
@@ -45,7 +45,7 @@ public sealed class Session : IDisposable
         return path;
     }
 
-    Type Stub(string name) { return _stubs.GetType(name, true); }
+    System.Type Stub(string name) { return _stubs.GetType(name, true); }
 
     object Host(string method, params object[] args)
     {
@@ -71,6 +71,13 @@ public sealed class Session : IDisposable
 
     public string Screen() { return (string)Host("Screen"); }
 
+    /// <summary>Installs the paying store of the tests (PaidStore) in place of the one that declines.</summary>
+    public void PayingStore()
+    {
+        object store = _context.LoadFromAssemblyName(new AssemblyName("Game.Tests")).GetType("PaidStore", true).GetConstructor(System.Type.EmptyTypes).Invoke(null);
+        Stub("UnityEngine.Purchasing.UnityPurchasing").GetField("store").SetValue(null, store);
+    }
+
     /// <summary>Everything printed since the start.</summary>
     public string Output { get { return _output.ToString(); } }
 
@@ -79,7 +86,7 @@ public sealed class Session : IDisposable
     /// <summary>A static property or field of the game, e.g. Get("Game", "coins").</summary>
     public object Get(string type, string member)
     {
-        Type t = _game.GetType(type, true);
+        System.Type t = _game.GetType(type, true);
         PropertyInfo p = t.GetProperty(member, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
         return p != null ? p.GetValue(null) : t.GetField(member, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).GetValue(null);
     }
