@@ -265,7 +265,7 @@ namespace StandIn
                 sb.Append("  ").Append(c.GetType().Name).Append(c is Behaviour b && !b.enabled ? " (disabled)" : "").Append('\n');
                 foreach (MemberInfo m in c.GetType().GetMembers(BindingFlags.Instance | BindingFlags.Public))
                 {
-                    if (m.DeclaringType.Assembly == typeof(Host).Assembly && m.DeclaringType != c.GetType()) continue;
+                    if (m.DeclaringType == typeof(Component) || m.DeclaringType == typeof(Behaviour) || m.DeclaringType == typeof(MonoBehaviour) || m.DeclaringType == typeof(UnityEngine.Object) || m.DeclaringType == typeof(object)) continue;
                     object v;
                     try
                     {

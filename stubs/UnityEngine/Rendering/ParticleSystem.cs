@@ -68,9 +68,15 @@ namespace UnityEngine
         /// <summary>Removes the live particles: there are none.</summary>
         public void Clear() { }
 
+        /// <summary>Emitted particles fly along the system's forward axis; the first collider they meet
+        /// is reported as a collision (OnParticleCollision), as the collision module would.</summary>
         public void Emit(int count)
         {
-            if (count > 0 && ComponentTicker.Live(this)) Log.Write("particle", name + " x" + count);
+            if (count <= 0 || !ComponentTicker.Live(this)) return;
+            Log.Write("particle", name + " x" + count);
+            RaycastHit hit;
+            if (Physics.Raycast(transform.position, transform.forward, out hit))
+                ReportCollision(hit.collider.gameObject, hit.point, hit.normal, transform.forward, hit.collider);
         }
 
         internal void ReportCollision(GameObject other, Vector3 intersection, Vector3 normal, Vector3 velocity, Component collider)

@@ -1,0 +1,58 @@
+using Xunit;
+
+public class ExampleTests
+{
+    [Fact]
+    public void UIKitDialogsListBarsRadioSliderStatesSwappersAndCoins()
+    {
+        using (Session s = new Session(scene: "UIKit"))
+        {
+            s.Type("wait 0.5\ntap Info\ntap okay_button\nwait 1\ntap Quit\nkey Escape\nwait 1\ntap Name\nwait 0.6\ntap Canvas/NameDialog/okay_button");
+            Assert.Contains("log: info: okay", s.Output);
+            Assert.Contains("log: quit: cancel", s.Output);
+            Assert.Contains("log: name: Rider", s.Output);
+
+            s.Type("tap List\nwait 0.5\ntap Load\nwait 1.5\ntap hard\ntap More\nkey Space\nwait 0.5\nkey D\ntap Collect\nwait 2.5");
+            foreach (string line in new[] { "stages: sprites", "stages: ready", "bar: loaded", "radio: 2", "Swapper: board-blue", "Selector: board-blue" })
+                Assert.Contains("log: " + line, s.Output);
+            string screen = s.Screen();
+            Assert.Contains("List/mask/content/item(Clone)/label: Item 3", screen);
+            Assert.Contains("Status/status_text: 99 %", screen);
+            Assert.Contains("Radio/radios/hard [image on]", screen);
+            Assert.Contains("Radio/radios/easy [image off]", screen);
+            Assert.Contains("Slider/Value: 0.25", screen);
+            Assert.Contains("Canvas/Light [image green]", screen);
+            Assert.Contains("Sound/label: off", screen);
+            Assert.Contains("Coins/Bank: 100", screen);
+            Assert.Contains("Coins/Wallet: 0", screen);
+            Assert.Equal(0, s.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void ComponentsThrowDragMarkLayOutSwipeFlipBurstAndReload()
+    {
+        using (Session s = new Session(scene: "Components"))
+        {
+            s.Type("wait 0.3\nclick 590 730");
+            Assert.Matches(@"ropeLength = 0\.[1-9]", s.Do("hold Mouse1 1.5") + s.Do("inspect Demo"));
+            Assert.Contains("log: Floor smudges: 1", s.Output);
+            Assert.Contains("log: Carousel smudges: 1", s.Output);
+
+            s.Type("touch begin 80 120\nwait 1\ntouch end 80 120");
+            Assert.Contains("rotation=(30.0, 45.0, 258.3)", s.Do("inspect shit"));
+            Assert.Contains("log: swipe: Right", s.Type("touch begin 200 900\ntouch move 500 900\ntouch end 500 900"));
+            Assert.Contains("log: flipped: hinge anchor (-0.3, 0.5)", s.Do("key F"));
+            string sprayed = s.Type("key P\nhold Mouse0 0.1");
+            Assert.Contains("particle: Sprayer x1", sprayed);
+            Assert.Contains("Floor smudges: 3", sprayed);
+
+            string road = s.Do("hold UpArrow 3");
+            Assert.Contains("log: road ends at z=107", road);
+            string burst = s.Type("hold LeftArrow 0.8\nkey B");
+            Assert.Contains("particle: Blood", burst);
+            Assert.Contains("scene: Splash", s.Do("wait 4"));
+            Assert.Equal(0, s.Exceptions);
+        }
+    }
+}
