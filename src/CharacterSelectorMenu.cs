@@ -356,7 +356,7 @@ public class CharacterSelectorMenu : ZALTANOPanel {
 				);
 			}
 		}
-		else if(id == "com.LorvoRix.TwistyBoard.removeads" || id == "com.ixnolix.games.twistyboard.removeads"){
+		else if(id == "com.LorvoRix.TwistyBoard.removeads" || id == "com.ixnolix.games.twistyboard.removeads" || id == Game.DB.removeads.ProductID){
 			PlayerPrefs.SetInt ("removeads", 1);
 			PlayerPrefs.Save ();
 			Game.SaveGame ();
