@@ -87,6 +87,7 @@ namespace StandIn
                 case "hold": Hold(KeyOf(a[1]), F(a[2])); break;
                 case "click": Click(F(a[1]), F(a[2])); break;
                 case "touch": Touch(a[1], F(a[2]), F(a[3])); break;
+                case "slide": Slide(a[1], F(a[2])); break;
                 case "net": Net(a[1] == "on"); break;
                 case "dialog": Dialog(a[1] == "ok"); break;
                 case "screen": Print(Screen()); break;
@@ -156,6 +157,13 @@ namespace StandIn
             s_touching = p != TouchPhase.Ended;
             Engine.Frame();
             if (!s_touching) Input.ClearTouches();
+        }
+
+        /// <summary>Drags the slider at path to value (onValueChanged runs if it changes).</summary>
+        public static void Slide(string path, float value)
+        {
+            Reachable(path).GetComponent<Slider>().value = value;
+            Engine.Frame();
         }
 
         public static void Net(bool on)
