@@ -506,7 +506,6 @@ public sealed class GameOverScreen : ZALTANOPanel {
     Game.UI.settingsMenu.fromGameOverScreen = true;
     Game.UI.settingsMenu.ResetButtonPos();
     
-    Game.UI.settingsMenu.Show(false);
     
   }
 
