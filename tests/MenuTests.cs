@@ -139,8 +139,10 @@ public class MenuTests
                 Assert.Equal(coins + 25, s.Get("Game", "coins"));
             }
 
+            for (int i = 0; i < 10 && s.Do("inspect " + Over + "panels/winPrize_panel").Contains("position=(-"); i++)
+                s.Type("tap " + Over + "buttons_panel/settings_button\ntap " + Set + "back_button\nwait 1");
             coins = (int)s.Get("Game", "coins");
-            s.Type("tap " + Over + "panels/winPrize_panel/img\ntap Canvas/prize/back_button\ntap " + Over + "panels/winPrize_panel/img");
+            s.Type("tap " + Over + "panels/winPrize_panel/img\ntap Canvas/prize/back_button\nwait 1\ntap " + Over + "panels/winPrize_panel/img");
             string log = s.Type("tap Canvas/prize/spin_button\nwait 6");
             Assert.Equal(coins - 200, s.Get("Game", "coins"));
             string name = log.Substring(log.IndexOf("CharacterUnlocked/") + 18).Split(' ')[0];

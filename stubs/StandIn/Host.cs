@@ -176,7 +176,7 @@ namespace StandIn
 
         public static void Quit()
         {
-            Application.Quit();
+            if (!Device.quit) Application.Quit();
         }
 
         // --- Finding objects ---
@@ -207,7 +207,7 @@ namespace StandIn
         static GameObject Reachable(string path)
         {
             GameObject go = Find(path);
-            if (!PointerInput.CanReach(go)) throw new InvalidOperationException("a tap can't reach " + PathOf(go.transform));
+            if (!PointerInput.CanReach(go) || !OnScreen(go)) throw new InvalidOperationException("a tap can't reach " + PathOf(go.transform));
             return go;
         }
 
@@ -255,7 +255,23 @@ namespace StandIn
         static bool Hidden(Transform t)
         {
             CanvasGroup g = t.GetComponent<CanvasGroup>();
-            return g != null && g.alpha <= 0f;
+            return (g != null && g.alpha <= 0f) || !OnScreen(t.gameObject);
+        }
+
+        /// <summary>Whether a UI object of an overlay canvas lies at least partly on the screen and is not scaled to nothing.</summary>
+        static bool OnScreen(GameObject go)
+        {
+            RectTransform rt = go.transform as RectTransform;
+            Canvas canvas = go.GetComponentInParent<Canvas>();
+            if (rt == null || canvas == null || canvas.renderMode == RenderMode.WorldSpace) return true;
+            Vector3 scale = rt.lossyScale;
+            if (scale.x == 0f || scale.y == 0f) return false;
+            Vector3 offset = new Vector3(Device.screenWidth / 2f, Device.screenHeight / 2f, 0f) - canvas.transform.position;
+            Vector3[] c = new Vector3[4];
+            rt.GetWorldCorners(c);
+            float minX = Mathf.Min(c[0].x, c[2].x) + offset.x, maxX = Mathf.Max(c[0].x, c[2].x) + offset.x;
+            float minY = Mathf.Min(c[0].y, c[2].y) + offset.y, maxY = Mathf.Max(c[0].y, c[2].y) + offset.y;
+            return maxX > 0f && minX < Device.screenWidth && maxY > 0f && minY < Device.screenHeight;
         }
 
         // --- inspect ---
