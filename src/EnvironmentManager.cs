@@ -134,7 +134,7 @@ public class EnvironmentManager : MonoBehaviour {
 		for(x = 0; x < xLength; x++) {
 			for(z = 0; z < zLength; z++) {
 				tile = tilePool[x,z];
-				foreach(ProceduralGround.LayoutGroup group in tile.groups) {
+				foreach(ProceduralGround.LayoutGroup group in new[] { tile.currentGroup }) {
 					foreach(Obstacle obstacle in group.pool) {
 						if(obstacle.obstacleType == Obstacle.Type.Teleport) {
 							if(!Game.Camera.IsVisible(obstacle.bounds)) {
