@@ -117,8 +117,8 @@ public class RetryScreen : ZALTANOPanel {
 
     public void OnBackButtonClick() {
         Hide();
-        Game.UI.OnGameOver(0);
         Game.EndRun();
+        Game.UI.OnGameOver(0);
     }
 
     public override void Show(bool animate = true) {
