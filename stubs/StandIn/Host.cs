@@ -199,7 +199,7 @@ namespace StandIn
         static GameObject Reachable(string path)
         {
             GameObject go = Find(path);
-            if (!PointerInput.CanReach(go)) throw new InvalidOperationException("a tap can't reach " + PathOf(go.transform));
+            if (!PointerInput.CanReach(go) || OffScreen(go.transform)) throw new InvalidOperationException("a tap can't reach " + PathOf(go.transform));
             return go;
         }
 
@@ -234,7 +234,7 @@ namespace StandIn
             bool reach = PointerInput.CanReach(go) && (go.GetComponent<IPointerDownHandler>() != null || go.GetComponent<IPointerUpHandler>() != null || go.GetComponent<IPointerClickHandler>() != null);
             bool shown = text != null && text.enabled && !string.IsNullOrEmpty(text.text);
             bool pictured = image != null && image.enabled && image.color.a > 0f;
-            if (shown || pictured || reach)
+            if ((shown || pictured || reach) && !OffScreen(t))
             {
                 sb.Append(reach ? "* " : "  ").Append(PathOf(t));
                 if (pictured) sb.Append(" [image" + (image.sprite != null ? " " + image.sprite.name : "") + "]");
@@ -242,6 +242,17 @@ namespace StandIn
                 sb.Append('\n');
             }
             foreach (Transform c in t) ScreenOf(c, sb);
+        }
+
+        /// <summary>Whether a screen-space UI object lies wholly outside the screen, where no one sees or taps it.</summary>
+        static bool OffScreen(Transform t)
+        {
+            Canvas canvas = t.GetComponentInParent<Canvas>();
+            if (!(t is RectTransform r) || canvas == null || canvas.renderMode == RenderMode.WorldSpace) return false;
+            Vector3[] c = new Vector3[4];
+            r.GetWorldCorners(c);
+            return Mathf.Max(c[0].x, c[2].x) <= 0f || Mathf.Min(c[0].x, c[2].x) >= UnityEngine.Screen.width
+                || Mathf.Max(c[0].y, c[2].y) <= 0f || Mathf.Min(c[0].y, c[2].y) >= UnityEngine.Screen.height;
         }
 
         static bool Hidden(Transform t)
