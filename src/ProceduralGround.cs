@@ -192,11 +192,13 @@ public class ProceduralGround : MonoBehaviour {
 
     /// <summary>
     /// Turns and scales the ground for the theme, gives the tiles its ground and the sun its angle,
-    /// and shows only the theme's obstacles.
+    /// and shows only the theme's obstacles; its teleports are the environment's.
     /// </summary>
     private void SetTheme(int theme) {
         currentTheme = theme;
         ThemeContainer container = themes[theme];
+        List<Teleport> teleports = Game.Environment.allTeleports;
+        teleports.Clear();
 
         transform.rotation = Quaternion.Euler(0, container.euler, 0);
         Game.Environment.sunTransform.eulerAngles = container.sunEuler;
@@ -208,6 +210,7 @@ public class ProceduralGround : MonoBehaviour {
             for (int t = 0; t < tile.groups.Length; t++) {
                 foreach (Obstacle obstacle in tile.groups[t].pool) {
                     obstacle.Hide(t != theme);
+                    if (t == theme && obstacle is Teleport) teleports.Add((Teleport)obstacle);
                 }
             }
         }
@@ -273,10 +276,7 @@ public class ProceduralGround : MonoBehaviour {
             if (obstacle._coin) env.coinPool.Add(obstacle._coin);
 
             Teleport teleport = obstacle as Teleport;
-            if (teleport) {
-                teleport.theme = (theme + 1) % themes.Count;
-                env.allTeleports.Add(teleport);
-            }
+            if (teleport) teleport.theme = (theme + 1) % themes.Count;
         }
         return group;
     }
