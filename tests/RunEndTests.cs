@@ -38,6 +38,17 @@ public class RunEndTests
         return string.Join(" ", new[] { "earn", "freeGift", "winPrize", "rateUs", "freeGiftTimer", "coinsToGo" }.Where(p => screen.Contains("/panels/" + p + "_panel/")));
     }
 
+    /// <summary>The worlds that the teleports out lead to, over every tile and every world's group.</summary>
+    static string Teleports(Session s)
+    {
+        string worlds = "";
+        foreach (dynamic tile in ((dynamic)s.Get("Game", "Environment")).proceduralGround.tilePool)
+            foreach (dynamic group in tile.groups)
+                foreach (dynamic piece in group.pool)
+                    if (piece.gameObject.activeSelf && piece.GetType().Name == "Teleport") worlds += piece.theme;
+        return worlds;
+    }
+
     [Fact]
     public void ClassicModeTeleportsIntoTheNextWorld()
     {
@@ -50,15 +61,11 @@ public class RunEndTests
             Until(s, "score_text: 15");
             s.Do("wait 0.5");
             Assert.Contains("WarningIcon(Clone) active=True", s.Do("inspect Main Camera/WarningIcon(Clone)"));
-            // Only the world's own teleports come out, each leading to the next world.
-            dynamic env = s.Get("Game", "Environment");
-            int shown = 0;
-            foreach (dynamic teleport in env.allTeleports)
-                if (teleport.gameObject.activeSelf) { shown++; Assert.Equal(1, (int)teleport.theme); }
-            Assert.Equal(9, shown);
+            Assert.Equal("111111111", Teleports(s)); // the world's own, one a tile, to the next world
 
             string log = Until(s, "sound: teleportEnter");
             Assert.Contains("sound: DESERT music", log + s.Do("wait 0.1"));
+            dynamic env = s.Get("Game", "Environment");
             Assert.Equal("DESERT ground", (string)env.proceduralGround.tilePool[1, 1].meshRenderer.sharedMaterial.name);
             Assert.Contains("rotation=(60.0, 20.0, 0.0)", s.Do("inspect Sun"));
 
@@ -68,6 +75,21 @@ public class RunEndTests
             Assert.Matches(@"teleportCounter_text: WORLD 2 - \d+% COMPLETED", s.Screen());
             Assert.True(((dynamic)s.Get("Game", "SaveData")).worldRecords[1] > 0); // the world's progress is kept
             Assert.Equal(0, s.Exceptions);
+        }
+    }
+
+    [Fact]
+    public void APowerUpEndingWhileTeleportsAreOutBringsBackTheWorldsOwnOnly()
+    {
+        using (Session s = new Session(seed: 7))
+        {
+            s.Do("wait 6");
+            s.Do("tap Canvas/start_screen/classic_toggle");
+            Play(s);
+            Until(s, "score_text: 15");
+            s.Do("key Space");
+            Until(s, "sound: powerUpEnd");
+            Assert.Equal("111111111", Teleports(s));
         }
     }
 
