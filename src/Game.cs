@@ -691,7 +691,8 @@ public class Game : MonoBehaviour {
             {
                 _timer = 0;
                 score++;
-				if(score == _saveData.highScore-2 && !hightScoreShowed && _saveData.highScore > 0)
+                int best = _saveData.classicMode ? _saveData.classicModeHighscore : _saveData.highScore;
+				if(score == best-2 && !hightScoreShowed && best > 0)
 				{
 					hightScoreShowed = true;
 					highscoreCanvas.gameObject.SetActive(true);
@@ -699,7 +700,7 @@ public class Game : MonoBehaviour {
                     Vector3 dir = Game.Environment.GetPosOnPlayerWay(5);
                     dir.y = 10;
 					highscoreCanvas.position = dir;
-					highscoreText.text = Local.Localize("TOP")+" " + _saveData.highScore.ToString();
+					highscoreText.text = Local.Localize("TOP")+" " + best.ToString();
 				}
 
 				if(hightScoreShowed)

@@ -565,7 +565,7 @@ public class UIManager : MonoBehaviour
 
 		// After a new best only the TOP label is shown; otherwise the label is followed by the
 		// saved high score.
-		bestText.text = Game.newBest ? Local.Localize("TOP") : Local.Localize ("TOP") + " "+ Game.SaveData.highScore.ToString();
+		bestText.text = Game.newBest ? Local.Localize("TOP") : Local.Localize ("TOP") + " "+ (Game.SaveData.classicMode ? Game.SaveData.classicModeHighscore : Game.SaveData.highScore).ToString();
 		bestText.gameObject.SetActive(true);
 		_pauseButton.gameObject.SetActive(false);
 		gameOverScreen.fromUIManager = true;
