@@ -74,6 +74,15 @@ public class RunEndTests
             s.Do("wait 2");
             Assert.Matches(@"teleportCounter_text: WORLD 2 - \d+% COMPLETED", s.Screen());
             Assert.True(((dynamic)s.Get("Game", "SaveData")).worldRecords[1] > 0); // the world's progress is kept
+            Assert.Contains("best_text: TOP\n", s.Screen());
+
+            // The next run is marked and ended against the classic best, not the endless one (none yet).
+            s.Do("tap Canvas/game_over/buttons_panel/play_button");
+            Play(s);
+            Until(s, "HighscoreCanvas/highscore_text: TOP 19");
+            Until(s, "RETRY?");
+            s.Do("tap Canvas/retry/back_button");
+            Assert.Contains("best_text: TOP 19\n", s.Screen());
             Assert.Equal(0, s.Exceptions);
         }
     }
