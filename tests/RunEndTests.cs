@@ -26,8 +26,7 @@ public class RunEndTests
     static void Crash(Session s)
     {
         Play(s);
-        s.Do("wait 2");
-        s.Do("hold LeftArrow 6");
+        s.Type("wait 2\nhold LeftArrow 6");
         Until(s, "RETRY?");
     }
 
@@ -54,8 +53,7 @@ public class RunEndTests
     {
         using (Session s = new Session(seed: 3))
         {
-            s.Do("wait 6");
-            s.Do("tap Canvas/start_screen/classic_toggle");
+            s.Type("wait 6\ntap Canvas/start_screen/classic_toggle");
             Until(s, "mode_text: CLASSIC MODE");
             Assert.Contains("sound: CITY music", Play(s));
             Until(s, "score_text: 15");
@@ -70,8 +68,7 @@ public class RunEndTests
             Assert.Contains("rotation=(60.0, 20.0, 0.0)", s.Do("inspect Sun"));
 
             Until(s, "RETRY?");
-            s.Do("tap Canvas/retry/back_button");
-            s.Do("wait 2");
+            s.Type("tap Canvas/retry/back_button\nwait 2");
             Assert.Matches(@"teleportCounter_text: WORLD 2 - \d+% COMPLETED", s.Screen());
             Assert.True(((dynamic)s.Get("Game", "SaveData")).worldRecords[1] > 0); // the world's progress is kept
             Assert.Contains("best_text: TOP\n", s.Screen());
@@ -92,8 +89,7 @@ public class RunEndTests
     {
         using (Session s = new Session(seed: 7))
         {
-            s.Do("wait 6");
-            s.Do("tap Canvas/start_screen/classic_toggle");
+            s.Type("wait 6\ntap Canvas/start_screen/classic_toggle");
             Play(s);
             Until(s, "score_text: 15");
             s.Do("key Space");
@@ -109,8 +105,7 @@ public class RunEndTests
         {
             s.Do("wait 6");
             Play(s);
-            s.Do("wait 3");
-            s.Do("tap Canvas/topBar/pause_button");
+            s.Type("wait 3\ntap Canvas/topBar/pause_button");
             string paused = s.Screen();
             Assert.Contains("Canvas/pause_text/pause_icon [image", paused);
             Assert.Contains("* Canvas/background_image", paused);
@@ -120,8 +115,7 @@ public class RunEndTests
 
             s.Do("tap Canvas/background_image");
             Assert.Contains("pause_text: 3", s.Screen());
-            s.Do("wait 1");
-            s.Do("tap Canvas/background_image"); // a second tap while counting starts no second count
+            s.Type("wait 1\ntap Canvas/background_image"); // a second tap while counting starts no second count
             Assert.Contains("pause_text: 2", s.Screen());
             s.Do("wait 1");
             Assert.Contains("pause_text: 1", s.Screen());
@@ -147,9 +141,7 @@ public class RunEndTests
             Assert.Contains("retry/counter_text: 5", retry);
             Assert.DoesNotContain("buyLife_button", retry); // 21 coins: a life costs 25
             int score = (int)s.Get("Game", "score");
-            s.Do("net off");
-            s.Do("tap Canvas/retry/watchAd_button"); // offline: no video, the count goes on
-            s.Do("wait 1");
+            s.Type("net off\ntap Canvas/retry/watchAd_button\nwait 1"); // offline: no video, the count goes on
             Assert.Contains("title_text: SORRY, NO INTERNET CONNECTION FOUND", s.Screen());
             Assert.Contains("counter_text: 4", s.Screen());
             s.Do("net on");
@@ -197,19 +189,13 @@ public class RunEndTests
                 Assert.Contains("* Canvas/game_over/buttons_panel/" + button + "_button", over);
             Assert.Equal("earn freeGift", Offers(s)); // the first gift is due at once
 
-            s.Do("tap Canvas/game_over/panels/freeGift_panel/img");
-            s.Do("wait 1");
-            s.Do("tap Canvas/free_gift/gift_button");
+            s.Type("tap Canvas/game_over/panels/freeGift_panel/img\nwait 1\ntap Canvas/free_gift/gift_button");
             Until(s, "* Canvas/free_gift/play_button");
-            s.Do("tap Canvas/free_gift/play_button");
-            s.Do("wait 1");
+            s.Type("tap Canvas/free_gift/play_button\nwait 1");
             // No gift due, no prize within reach: the gift's timer or the coins to go, beside rate us or earn.
             Assert.Equal("rateUs freeGiftTimer", Offers(s));
             Assert.Contains("giftTimer_text: FREE GIFT IN 5H 59M", s.Screen());
-            s.Do("tap Canvas/game_over/panels/rateUs_panel/img");
-            s.Do("wait 1");
-            s.Do("tap Canvas/character_selector/back_button");
-            s.Do("wait 1");
+            s.Type("tap Canvas/game_over/panels/rateUs_panel/img\nwait 1\ntap Canvas/character_selector/back_button\nwait 1");
             Assert.Equal("earn freeGiftTimer", Offers(s)); // rated: rate us no more
 
             s.Do("tap Canvas/game_over/buttons_panel/play_button"); // a new run, from the start screen
@@ -227,8 +213,7 @@ public class RunEndTests
         {
             s.Do("wait 6");
             Crash(s);
-            s.Do("tap Canvas/retry/back_button");
-            s.Do("wait 1");
+            s.Type("tap Canvas/retry/back_button\nwait 1");
             Assert.Contains("social: signed in as Player", s.Do("tap Canvas/game_over/buttons_panel/leaderboard_button"));
             s.Do("tap Canvas/game_over/buttons_panel/play_button");
             Play(s);
@@ -244,8 +229,7 @@ public class RunEndTests
         {
             s.Do("wait 6");
             Crash(s);
-            s.Do("tap Canvas/retry/back_button");
-            s.Do("wait 1");
+            s.Type("tap Canvas/retry/back_button\nwait 1");
             Assert.Contains("best_text: TOP " + best + "\n", s.Screen());
             Assert.Equal(0, s.Exceptions);
         }
