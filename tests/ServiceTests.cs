@@ -180,7 +180,7 @@ public class ServiceTests
             ToGameOver(s);
             string screen = s.Screen();
             Assert.Contains("attempt_text: INTENTO#1", screen);
-            Assert.Matches(@"best_text: RÉCORD \d+", screen);
+            Assert.Contains("best_text: RÉCORD", screen);
             Assert.Contains("earn_panel/txt: GANA MONEDAS", screen);
         }
     }

@@ -242,7 +242,7 @@ namespace StandIn
             bool reach = PointerInput.CanReach(go) && (go.GetComponent<IPointerDownHandler>() != null || go.GetComponent<IPointerUpHandler>() != null || go.GetComponent<IPointerClickHandler>() != null);
             bool shown = text != null && text.enabled && !string.IsNullOrEmpty(text.text);
             bool pictured = image != null && image.enabled && image.color.a > 0f;
-            if (shown || pictured || reach)
+            if ((shown || pictured || reach) && OnScreen(go))
             {
                 sb.Append(reach ? "* " : "  ").Append(PathOf(t));
                 if (pictured) sb.Append(" [image" + (image.sprite != null ? " " + image.sprite.name : "") + "]");
@@ -255,7 +255,7 @@ namespace StandIn
         static bool Hidden(Transform t)
         {
             CanvasGroup g = t.GetComponent<CanvasGroup>();
-            return (g != null && g.alpha <= 0f) || !OnScreen(t.gameObject);
+            return g != null && g.alpha <= 0f;
         }
 
         /// <summary>Whether a UI object of an overlay canvas lies at least partly on the screen and is not scaled to nothing.</summary>
