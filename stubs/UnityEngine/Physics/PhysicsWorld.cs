@@ -1,7 +1,8 @@
 // The stand-in's physics step (no Unity counterpart): the registry of bodies, colliders and springs,
 // and what runs after FixedUpdate at each fixed step (StandIn.Engine.onPhysicsStep): springs, then
 // integration of the bodies, then OnCollisionEnter for each pair of colliders that began to overlap.
-// There is no collision response and there are no triggers (the game has no OnTrigger* method).
+// The only collision response: a static collider (one with no body) stops a dynamic body. There are
+// no triggers (the game has no OnTrigger* method).
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -186,6 +187,7 @@ namespace UnityEngine
                     if (i == j || (j < i && Dynamic(owners[j]))) continue;
                     if (owners[i] == owners[j] || !bounds[i].Intersects(bounds[j])) continue;
                     if (Physics.GetIgnoreLayerCollision(all[i].m_gameObject.m_layer, all[j].m_gameObject.m_layer)) continue;
+                    if (owners[j] == null) bounds[i] = Stop(owners[i], bounds[i], bounds[j]);
                     int x = all[i].m_instanceId, y = all[j].m_instanceId;
                     long key = ((long)Math.Min(x, y) << 32) | (uint)Math.Max(x, y);
                     touching.Add(key);
@@ -200,6 +202,27 @@ namespace UnityEngine
         }
 
         static bool Dynamic(Rigidbody b) { return b != null && !b.isKinematic; }
+
+        // Pushes the body out of the static collider along the axis of least overlap and drops its
+        // velocity into it, so that it comes to rest on it; returns its collider's bounds moved.
+        static Bounds Stop(Rigidbody body, Bounds own, Bounds other)
+        {
+            int axis = 0;
+            float depth = float.MaxValue;
+            for (int k = 0; k < 3; k++)
+            {
+                float up = other.max[k] - own.min[k], down = other.min[k] - own.max[k];
+                float d = up < -down ? up : down;
+                if (Mathf.Abs(d) < Mathf.Abs(depth)) { depth = d; axis = k; }
+            }
+            Vector3 push = Vector3.zero, v = body.velocity;
+            push[axis] = depth;
+            if (v[axis] * depth < 0f) v[axis] = 0f;
+            body.velocity = v;
+            body.transform.position += push;
+            own.center += push;
+            return own;
+        }
 
         static void Deliver(List<Contact> contacts)
         {

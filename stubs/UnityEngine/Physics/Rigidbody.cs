@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.Rigidbody and ForceMode: a body that PhysicsWorld moves at each fixed step
-// (forces, gravity, drag, velocity into position, angular velocity into rotation). There is no
-// collision response: bodies pass through each other and only get the contact messages.
+// (forces, gravity, drag, velocity into position, angular velocity into rotation). Bodies pass through
+// each other and only get the contact messages; a static collider stops a dynamic body (PhysicsWorld).
 using System;
 
 namespace UnityEngine
