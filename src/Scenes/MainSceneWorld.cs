@@ -236,7 +236,11 @@ public static class MainSceneWorld
 		Material gold = SceneKit.Paint("Gold");
 		env.sunTransform = sun;
 		env.teleportMat = MainSceneData.teleportMat;
-		env.decalPrefab = SceneKit.Prefab(Effect("Smoke", null));
+		// The smoke a rocket or a bomb leaves: PlaceSmoke starts it by activating it.
+		ParticleSystem smoke = Effect("Smoke", null, true);
+		ParticleSystem.MainModule smokeMain = smoke.main;
+		smokeMain.playOnAwake = true;
+		env.decalPrefab = SceneKit.Prefab(smoke);
 
 		Coin coin = Shape("Coin", null, new Vector3(1f, 1f, 0.2f), gold).AddComponent<Coin>();
 		coin.transform.position = new Vector3(0f, Coin.HEIGHT, 0f);
