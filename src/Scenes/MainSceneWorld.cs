@@ -236,7 +236,7 @@ public static class MainSceneWorld
 		Material gold = SceneKit.Paint("Gold");
 		env.sunTransform = sun;
 		env.teleportMat = MainSceneData.teleportMat;
-		// The smoke a rocket or a bomb leaves: PlaceSmoke starts it by activating it.
+		// The smoke rockets, bombs and bullets leave: PlaceSmoke starts it by activating it.
 		ParticleSystem smoke = Effect("Smoke", null, true);
 		ParticleSystem.MainModule smokeMain = smoke.main;
 		smokeMain.playOnAwake = true;
