@@ -40,7 +40,8 @@ public class RunTests
     {
         using (Session s = new Session())
         {
-            s.Type("wait 1.2\nkey Return\nwait 0.5");
+            // Before the run the arrows don't turn the rider.
+            s.Type("wait 1.2\nhold LeftArrow 0.3\nkey Return\nwait 0.5");
             Assert.Contains("rotation=(0.0, 315.0, 0.0)", s.Do("inspect Player"));
             s.Do("hold LeftArrow 0.5");
             Assert.Contains("rotation=(-0.0, 177.5, -0.0)", s.Do("inspect Player"));
