@@ -34,7 +34,7 @@ public class ExampleTests
     {
         using (Session s = new Session(scene: "Components"))
         {
-            s.Type("wait 0.3\nclick 590 730");
+            s.Type("wait 0.3\nclick 150 400\nwait 1\nclick 590 730");
             Assert.Matches(@"ropeLength = 0\.[1-9]", s.Do("hold Mouse1 1.5") + s.Do("inspect Demo"));
             Assert.Contains("log: Floor smudges: 1", s.Output);
             Assert.Contains("log: Carousel smudges: 1", s.Output);
