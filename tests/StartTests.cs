@@ -11,6 +11,8 @@ public class StartTests
             Assert.Contains("sound: splash", log);
             Assert.Contains("scene: MainScene", log);
             Assert.Contains("sound: intro", log);
+            Assert.Contains("facebook: initialized", log);
+            Assert.Contains("store: initialized", log);
             string screen = s.Screen();
             Assert.Contains("Canvas/start_screen/mode_text: ENDLESS MODE", screen);
             Assert.Contains("Canvas/topBar/coin_text: 0", screen);
