@@ -116,8 +116,8 @@ public static class ComponentsScene
 		thrower.projectile = Prefab(ball.GetComponent<Rigidbody>());
 		thrower.followMouse = true;
 
-		// Sprayer: with emit on (P) and the left button held it emits paint down at the floor (the stand-in
-		// reports no particle collisions yet, so OnParticleCollision, and the smudge, never come).
+		// Sprayer: with emit on (P) and the left button held it emits paint down at the floor, where its
+		// ParticleMarker leaves smudges.
 		GameObject sprayer = Node("Sprayer", null, typeof(ParticleSystem));
 		sprayer.transform.position = new Vector3(-1.5f, 3f, 1.5f);
 		sprayer.transform.rotation = Quaternion.Euler(90f, 0f, 0f);

@@ -34,7 +34,7 @@ public static class Extensions {
     }
 
     public static float Remap(this float value, float from1, float to1, float from2, float to2) {
-        return (value - from1) / (to1 - from1) * (to2 - from2) + from2;
+        return InterfaceUtilily.Remap(value, from1, to1, from2, to2);
     }
 
     public static Color SetAlpha(this Color color, float a) {

@@ -564,7 +564,7 @@ public class UIManager : MonoBehaviour
 		SetCoinCount(0,1);
 
 		// After a new best only the TOP label is shown; otherwise the label is followed by the
-		// saved high score.
+		// saved high score of the current mode.
 		bestText.text = Game.newBest ? Local.Localize("TOP") : Local.Localize ("TOP") + " "+ (Game.SaveData.classicMode ? Game.SaveData.classicModeHighscore : Game.SaveData.highScore).ToString();
 		bestText.gameObject.SetActive(true);
 		_pauseButton.gameObject.SetActive(false);

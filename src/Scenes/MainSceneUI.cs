@@ -165,11 +165,11 @@ public static class MainSceneUI
 		Rect("lhdlogotitle", box);
 		foreach (string name in new[] { "muteSound", "muteEffects", "shadows", "vibration", "controls" })
 			Toggle(name + "_zaltaNoToggle", box);
-		// A step for random (-1, where a new save starts) and one a world: MainSceneData's three.
+		// A step for random (-1, where a new save starts) and one a world.
 		Slider world = Rect("world_slider", box, 400f, 40f).gameObject.AddComponent<Slider>();
 		world.minValue = -1f;
 		world.value = -1f;
-		world.maxValue = 2f;
+		world.maxValue = Object.FindObjectOfType<ProceduralGround>().themes.Count - 1;
 		world.wholeNumbers = true;
 	}
 

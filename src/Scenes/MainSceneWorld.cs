@@ -175,7 +175,7 @@ public static class MainSceneWorld
 	{
 		Database database = SceneKit.Add<Database>("Database", parent);
 		SceneKit.Set(database, "_charachters", MainSceneData.Roster());
-		database.removeads = new RemoveAds { name = "REMOVE ADS", productID = "com.example.hoverboard.removeads" };
+		database.removeads = new RemoveAds { name = "REMOVE ADS", productID = MainSceneData.PRODUCT + "removeads" };
 
 		VoxelSelector selector = SceneKit.Add<VoxelSelector>("CharacterSelector", cam);
 		selector.transform.localPosition = new Vector3(0f, 0f, 30f);
