@@ -1,6 +1,6 @@
 // Not a Unity or SDK type: the hidden helper the SDK stand-ins run on. A DontDestroyOnLoad object made
 // on demand runs their delayed answers (an ad that loads the next frame, closes a second later) as
-// coroutines in StandIn.Engine's frames, and counts Engine.Reset calls so their static state starts afresh.
+// coroutines in StandIn.Engine's frames.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -17,16 +17,11 @@ namespace StandIn
     internal sealed class SdkRunner : MonoBehaviour
     {
         static SdkRunner s_runner;
-        static int s_generation;
-
-        /// <summary>Goes up each time Engine.Reset has cleared the scene (and the runner with it).</summary>
-        internal static int Generation { get { Get(); return s_generation; } }
 
         static SdkRunner Get()
         {
             if (!s_runner)
             {
-                if ((object)s_runner != null) s_generation++;
                 GameObject go = new GameObject("SDK stand-ins");
                 go.hideFlags = HideFlags.HideAndDontSave;
                 DontDestroyOnLoad(go);

@@ -559,27 +559,5 @@ namespace StandIn
             int frames = Mathf.Max(1, Mathf.RoundToInt(seconds * frameRate));
             for (int i = 0; i < frames; i++) Frame();
         }
-
-        /// <summary>Forgets every object and timer: a fresh player, as at the program's start.</summary>
-        public static void Reset()
-        {
-            foreach (GameObject root in s_roots.ToArray()) DestroyGameObject(root);
-            s_roots.Clear();
-            s_scripts.Clear();
-            s_state.Clear();
-            s_invokes.Clear();
-            s_waits.Clear();
-            s_toDestroy.Clear();
-            s_executionOrder.Clear();
-            building = false;
-            exceptionCount = 0;
-            onPhysicsStep = null;
-            onFrameStart = null;
-            onFrameEnd = null;
-            Time.Reset();
-            Input.Clear();
-            AudioListener.pause = false;
-            AudioListener.volume = 1f;
-        }
     }
 }

@@ -10,7 +10,6 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static Dictionary<string, JsonElement> s_values;
-        static string s_loadedFrom;
 
         static string FilePath { get { return Path.Combine(StandIn.Device.dataPath, "prefs.json"); } }
 
@@ -18,9 +17,8 @@ namespace UnityEngine
         {
             get
             {
-                if (s_values == null || s_loadedFrom != FilePath)
+                if (s_values == null)
                 {
-                    s_loadedFrom = FilePath;
                     s_values = File.Exists(FilePath)
                         ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath))
                         : new Dictionary<string, JsonElement>();
@@ -65,8 +63,5 @@ namespace UnityEngine
             Directory.CreateDirectory(Path.GetDirectoryName(FilePath));
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
         }
-
-        /// <summary>Forgets what was read, so that the next call reads the file again (a new start of the program).</summary>
-        internal static void Unload() { s_values = null; }
     }
 }

@@ -20,14 +20,5 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
         public static bool inFixedTimeStep { get; internal set; }
-
-        internal static void Reset()
-        {
-            timeAsDouble = unscaledTimeAsDouble = fixedTimeAsDouble = realtimeSinceStartupAsDouble = levelLoadTime = 0;
-            deltaTime = unscaledDeltaTime = 0f;
-            fixedDeltaTime = 0.02f;
-            timeScale = 1f;
-            frameCount = 0;
-        }
     }
 }

@@ -15,7 +15,6 @@ namespace ChartboostSDK
     public class Chartboost : MonoBehaviour
     {
         static readonly HashSet<string> s_cached = new HashSet<string>();
-        static int s_generation = -1;
 
         public static event Action<bool> didInitialize;
         public static event Action<CBLocation, CBImpressionError> didFailToLoadInterstitial;
@@ -42,29 +41,21 @@ namespace ChartboostSDK
 
         static bool Online() { return Application.internetReachability != NetworkReachability.NotReachable; }
 
-        static HashSet<string> Cache()
-        {
-            int g = SdkRunner.Generation;
-            if (g != s_generation) { s_generation = g; s_cached.Clear(); }
-            return s_cached;
-        }
-
-        public static bool hasInterstitial(CBLocation location) { return Cache().Contains(location.ToString()); }
+        public static bool hasInterstitial(CBLocation location) { return s_cached.Contains(location.ToString()); }
 
         public static void cacheInterstitial(CBLocation location)
         {
-            Cache();
             SdkRunner.After(0f, () =>
             {
                 if (!Online()) { Fail(location); return; }
-                Cache().Add(location.ToString());
+                s_cached.Add(location.ToString());
                 if (didCacheInterstitial != null) didCacheInterstitial(location);
             });
         }
 
         public static void showInterstitial(CBLocation location)
         {
-            if (Cache().Remove(location.ToString())) { Display(location); return; }
+            if (s_cached.Remove(location.ToString())) { Display(location); return; }
             SdkRunner.After(0f, () =>
             {
                 if (Online()) Display(location);

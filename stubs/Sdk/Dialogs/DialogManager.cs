@@ -18,20 +18,11 @@ public class DialogManager
     }
 
     static DialogManager s_instance;
-    static int s_generation = -1;
 
     readonly List<Dialog> m_open = new List<Dialog>();
     string m_decide = "Yes", m_cancel = "No", m_close = "Close";
 
-    public static DialogManager Instance
-    {
-        get
-        {
-            int g = SdkRunner.Generation;
-            if (s_instance == null || g != s_generation) { s_generation = g; s_instance = new DialogManager(); }
-            return s_instance;
-        }
-    }
+    public static DialogManager Instance { get { return s_instance ?? (s_instance = new DialogManager()); } }
 
     /// <summary>True while a dialog waits for an answer.</summary>
     public bool isOpen { get { return m_open.Count > 0; } }

@@ -9,18 +9,9 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        static int s_generation = -1;
         static bool s_initialized;
 
-        public static bool IsInitialized
-        {
-            get
-            {
-                int g = SdkRunner.Generation;
-                if (g != s_generation) { s_generation = g; s_initialized = false; }
-                return s_initialized;
-            }
-        }
+        public static bool IsInitialized { get { return s_initialized; } }
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
         {

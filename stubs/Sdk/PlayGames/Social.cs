@@ -1,8 +1,8 @@
 // Stand-in for Unity's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms). Local is the
 // default platform and the one Google Play Games' stand-in builds on: signing in signs in the local
 // player "Player" when the device has internet (the next frame; "social: signed in as Player") and fails
-// otherwise. Reported scores are kept in memory, the best one per player and leaderboard, until
-// Engine.Reset; showing the leaderboards logs each leaderboard's id and its kept scores, one line each.
+// otherwise. Reported scores are kept in memory, the best one per player and leaderboard; showing the
+// leaderboards logs each leaderboard's id and its kept scores, one line each.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -63,7 +63,7 @@ namespace UnityEngine.SocialPlatforms
     {
         sealed class Player : ILocalUser
         {
-            public bool authenticated { get { Fresh(); return s_signedIn; } }
+            public bool authenticated { get { return s_signedIn; } }
             public string userName { get { return authenticated ? "Player" : string.Empty; } }
             public string id { get { return authenticated ? "1" : string.Empty; } }
             public Texture2D image { get { return null; } }
@@ -93,21 +93,10 @@ namespace UnityEngine.SocialPlatforms
         static readonly Player s_player = new Player();
         static readonly SortedDictionary<string, List<Score>> s_boards = new SortedDictionary<string, List<Score>>();
         static bool s_signedIn;
-        static int s_generation = -1;
-
-        static void Fresh()
-        {
-            int g = SdkRunner.Generation;
-            if (g == s_generation) return;
-            s_generation = g;
-            s_signedIn = false;
-            s_boards.Clear();
-        }
 
         /// <summary>The scores kept for a leaderboard, best first (one per player).</summary>
         public static IScore[] KeptScores(string leaderboardID)
         {
-            Fresh();
             List<Score> list;
             return s_boards.TryGetValue(leaderboardID, out list) ? list.ToArray() : new IScore[0];
         }

@@ -10,24 +10,14 @@ using UnityEngine;
 
 public static class Vungle
 {
-    static int s_generation = -1;
     static bool s_initialized, s_playing;
     static int s_readyFrame;
 
     public static event Action onAdStartedEvent;
     public static event Action<AdFinishedEventArgs> onAdFinishedEvent;
 
-    static void Fresh()
-    {
-        int g = SdkRunner.Generation;
-        if (g == s_generation) return;
-        s_generation = g;
-        s_initialized = s_playing = false;
-    }
-
     public static void init(string androidAppId, string iosAppId, string winAppId)
     {
-        Fresh();
         if (s_initialized) return;
         s_initialized = true;
         s_readyFrame = Time.frameCount + 1;
@@ -36,7 +26,6 @@ public static class Vungle
 
     public static bool isAdvertAvailable()
     {
-        Fresh();
         return s_initialized && !s_playing && Time.frameCount >= s_readyFrame
             && Application.internetReachability != NetworkReachability.NotReachable;
     }

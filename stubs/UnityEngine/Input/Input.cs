@@ -18,6 +18,8 @@ namespace UnityEngine
         static Vector3 s_mousePosition;
         static float s_scroll;
 
+        static Input() { Engine.onFrameEnd += EndFrame; }
+
         public static bool GetKey(KeyCode key) { return s_held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return s_down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return s_up.Contains(key); }
@@ -72,7 +74,6 @@ namespace UnityEngine
         /// <summary>Presses (down true) or releases a key.</summary>
         public static void SetKey(KeyCode key, bool down)
         {
-            Hook();
             if (down ? s_held.Add(key) : s_held.Remove(key)) (down ? s_down : s_up).Add(key);
         }
 
@@ -82,13 +83,12 @@ namespace UnityEngine
         public static void SetMousePosition(Vector2 position) { s_mousePosition = new Vector3(position.x, position.y, 0f); }
 
         /// <summary>The scroll wheel's movement for the next frame ("Mouse ScrollWheel").</summary>
-        public static void SetScroll(float delta) { Hook(); s_scroll = delta; }
+        public static void SetScroll(float delta) { s_scroll = delta; }
 
         /// <summary>Puts a finger (id 0 unless given) on the screen with the given phase; deltaPosition is
         /// its move since the last call. After a frame Began and Moved turn Stationary, Ended and Canceled go.</summary>
         public static void SetTouch(TouchPhase phase, Vector2 position, int fingerId = 0)
         {
-            Hook();
             int i = s_touches.FindIndex(t => t.fingerId == fingerId);
             Touch touch = new Touch { fingerId = fingerId, position = position, phase = phase };
             touch.deltaPosition = i >= 0 ? position - s_touches[i].position : Vector2.zero;
@@ -99,27 +99,11 @@ namespace UnityEngine
         /// <summary>All the fingers at once, as given.</summary>
         public static void SetTouches(params Touch[] touches)
         {
-            Hook();
             s_touches.Clear();
             s_touches.AddRange(touches);
         }
 
         public static void ClearTouches() { s_touches.Clear(); }
-
-        /// <summary>Lets go of every key, button and finger (for a fresh start after Engine.Reset).</summary>
-        public static void Clear()
-        {
-            s_held.Clear();
-            s_touches.Clear();
-            EndFrame();
-        }
-
-        // Engine.Reset drops the subscribers, so each change subscribes again (once).
-        static void Hook()
-        {
-            Engine.onFrameEnd -= EndFrame;
-            Engine.onFrameEnd += EndFrame;
-        }
 
         static void EndFrame()
         {

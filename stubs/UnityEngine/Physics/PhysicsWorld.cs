@@ -20,19 +20,13 @@ namespace UnityEngine
         static readonly List<Collider2D> s_colliders2D = new List<Collider2D>();
         static HashSet<long> s_touching = new HashSet<long>();
 
-        // Engine.Reset forgets its subscribers, so every new component hooks the step again
-        // (removing first keeps a single subscription).
-        static void Hook()
-        {
-            Engine.onPhysicsStep -= Step;
-            Engine.onPhysicsStep += Step;
-        }
+        static PhysicsWorld() { Engine.onPhysicsStep += Step; }
 
-        internal static void Add(Rigidbody b) { s_bodies.Add(b); Hook(); }
-        internal static void Add(Collider c) { s_colliders.Add(c); Hook(); }
-        internal static void Add(SpringJoint j) { s_springs.Add(j); Hook(); }
-        internal static void Add(Rigidbody2D b) { s_bodies2D.Add(b); Hook(); }
-        internal static void Add(Collider2D c) { s_colliders2D.Add(c); Hook(); }
+        internal static void Add(Rigidbody b) { s_bodies.Add(b); }
+        internal static void Add(Collider c) { s_colliders.Add(c); }
+        internal static void Add(SpringJoint j) { s_springs.Add(j); }
+        internal static void Add(Rigidbody2D b) { s_bodies2D.Add(b); }
+        internal static void Add(Collider2D c) { s_colliders2D.Add(c); }
 
         static bool InScene(Component c)
         {

@@ -1,9 +1,8 @@
 // Not a Unity type: the stand-in's clock for the built-in components that are not scripts (AudioSource,
 // ParticleSystem, Animator). They register when constructed and are ticked at the end of every frame
-// through Engine.onFrameEnd. Engine.Reset drops that subscription, so every registration subscribes
-// again (-= then +=, never twice). A component also learns here when it becomes live or stops being
-// live (object active, component enabled, not a prefab): polled once a frame, as these components
-// get no OnEnable/OnDisable call.
+// through Engine.onFrameEnd (subscribed once, when the ticker is first used). A component also learns
+// here when it becomes live or stops being live (object active, component enabled, not a prefab):
+// polled once a frame, as these components get no OnEnable/OnDisable call.
 using System.Collections.Generic;
 using StandIn;
 
@@ -18,12 +17,9 @@ namespace UnityEngine
     {
         static readonly List<Component> s_items = new List<Component>();
 
-        internal static void Add(Component c)
-        {
-            Engine.onFrameEnd -= TickAll;
-            Engine.onFrameEnd += TickAll;
-            s_items.Add(c);
-        }
+        static ComponentTicker() { Engine.onFrameEnd += TickAll; }
+
+        internal static void Add(Component c) { s_items.Add(c); }
 
         static void TickAll()
         {
