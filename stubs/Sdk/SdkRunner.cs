@@ -23,7 +23,6 @@ namespace StandIn
             if (!s_runner)
             {
                 GameObject go = new GameObject("SDK stand-ins");
-                go.hideFlags = HideFlags.HideAndDontSave;
                 DontDestroyOnLoad(go);
                 s_runner = go.AddComponent<SdkRunner>();
             }

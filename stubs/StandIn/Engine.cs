@@ -31,7 +31,7 @@ namespace StandIn
             public Coroutine routine;
             public int frame;
             public double time = double.MinValue;
-            public bool endOfFrame, fixedStep;
+            public bool endOfFrame;
         }
 
         static readonly List<GameObject> s_roots = new List<GameObject>();
@@ -56,8 +56,6 @@ namespace StandIn
 
         /// <summary>Run at each fixed step after FixedUpdate (the physics stand-in steps here).</summary>
         public static event Action onPhysicsStep;
-        /// <summary>Run at the start of each frame (input is read here).</summary>
-        public static event Action onFrameStart;
         /// <summary>Run at the end of each frame.</summary>
         public static event Action onFrameEnd;
 
@@ -68,7 +66,6 @@ namespace StandIn
 
         internal static void RegisterRoot(GameObject go) { if (!go.m_isAsset && !s_roots.Contains(go)) s_roots.Add(go); }
         internal static void UnregisterRoot(GameObject go) { s_roots.Remove(go); }
-        internal static int RootIndex(GameObject go) { return s_roots.IndexOf(go); }
 
         public static IEnumerable<GameObject> Roots() { return s_roots.ToArray(); }
 
@@ -131,7 +128,7 @@ namespace StandIn
         internal static bool RequiresRectTransform(Type type)
         {
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-                if (r.m_Type0 == typeof(RectTransform) || r.m_Type1 == typeof(RectTransform) || r.m_Type2 == typeof(RectTransform)) return true;
+                if (r.m_Type0 == typeof(RectTransform) || r.m_Type1 == typeof(RectTransform)) return true;
             return false;
         }
 
@@ -329,7 +326,7 @@ namespace StandIn
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            Coroutine co = new Coroutine { m_owner = owner, m_root = routine };
+            Coroutine co = new Coroutine { m_owner = owner };
             co.m_stack.Add(routine);
             Step(co);
             return co;
@@ -361,20 +358,19 @@ namespace StandIn
                 if (y is IEnumerator nested) { co.m_stack.Add(nested); continue; }
                 if (y is WaitForSeconds ws) w.time = Time.timeAsDouble + ws.m_Seconds;
                 else if (y is WaitForEndOfFrame) { w.endOfFrame = true; w.frame = Time.frameCount; }
-                else if (y is WaitForFixedUpdate) w.fixedStep = true;
                 else if (y is Coroutine other && !other.m_done) co.m_waitFor = other;
                 s_waits.Add(w);
                 return;
             }
         }
 
-        static void ResumeCoroutines(bool endOfFrame, bool fixedStep)
+        static void ResumeCoroutines(bool endOfFrame)
         {
             foreach (Wait w in s_waits.ToArray())
             {
                 Coroutine co = w.routine;
                 if (co.m_done) { s_waits.Remove(w); continue; }
-                if (w.endOfFrame != endOfFrame || w.fixedStep != fixedStep) continue;
+                if (w.endOfFrame != endOfFrame) continue;
                 if (Time.frameCount < w.frame || Time.timeAsDouble < w.time - 1e-6) continue;
                 if (co.m_waitFor != null)
                 {
@@ -387,18 +383,6 @@ namespace StandIn
         }
 
         internal static void StopCoroutine(Coroutine co) { co.m_done = true; }
-
-        internal static void StopCoroutine(MonoBehaviour owner, IEnumerator routine)
-        {
-            foreach (Wait w in s_waits.ToArray())
-                if (w.routine.m_owner == owner && w.routine.m_root == routine) w.routine.m_done = true;
-        }
-
-        internal static void StopCoroutine(MonoBehaviour owner, string methodName)
-        {
-            foreach (Wait w in s_waits.ToArray())
-                if (w.routine.m_owner == owner && w.routine.m_root.GetType().Name.Contains("<" + methodName + ">")) w.routine.m_done = true;
-        }
 
         internal static void StopAllCoroutines(MonoBehaviour owner)
         {
@@ -522,28 +506,23 @@ namespace StandIn
                 Time.realtimeSinceStartupAsDouble += dt;
                 Time.deltaTime = dt * Time.timeScale;
                 Time.timeAsDouble += Time.deltaTime;
-                Time.unscaledTimeAsDouble += dt;
                 UnityEngine.SceneManagement.SceneManager.ProcessPendingLoad();
-                onFrameStart?.Invoke();
                 RunStarts();
                 while (Time.fixedTimeAsDouble + Time.fixedDeltaTime <= Time.timeAsDouble + 1e-6)
                 {
                     Time.fixedTimeAsDouble += Time.fixedDeltaTime;
-                    Time.inFixedTimeStep = true;
                     float keep = Time.deltaTime;
                     Time.deltaTime = Time.fixedDeltaTime;
                     RunPhase("FixedUpdate");
                     onPhysicsStep?.Invoke();
-                    ResumeCoroutines(false, true);
                     Time.deltaTime = keep;
-                    Time.inFixedTimeStep = false;
                 }
                 RunStarts();
                 RunPhase("Update");
                 RunInvokes();
-                ResumeCoroutines(false, false);
+                ResumeCoroutines(false);
                 RunPhase("LateUpdate");
-                ResumeCoroutines(true, false);
+                ResumeCoroutines(true);
                 ProcessDestroys();
                 onFrameEnd?.Invoke();
             }

@@ -12,15 +12,10 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static bool isEditor { get { return false; } }
         public static bool isMobilePlatform { get { return false; } }
-        public static bool isPlaying { get { return true; } }
         public static string persistentDataPath { get { return Dir("persistent"); } }
         public static string dataPath { get { return Dir("data"); } }
-        public static string temporaryCachePath { get { return Dir("cache"); } }
         public static string bundleIdentifier { get { return Device.bundleIdentifier; } }
-        public static string identifier { get { return Device.bundleIdentifier; } }
-        public static string version { get { return "1.0"; } }
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         public static NetworkReachability internetReachability
         {

@@ -1,8 +1,5 @@
-// Stand-in for UnityEngine.Assertions: Rocket.cs imports the namespace; Assert.IsTrue logs a failed assertion.
+// Stand-in for UnityEngine.Assertions: Rocket.cs imports the namespace and calls nothing in it.
 namespace UnityEngine.Assertions
 {
-    public static class Assert
-    {
-        public static void IsTrue(bool condition) { if (!condition) Debug.LogError("Assertion failed"); }
-    }
+    public static class Assert { }
 }

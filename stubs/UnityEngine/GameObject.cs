@@ -58,8 +58,6 @@ namespace UnityEngine
             }
         }
 
-
-
         public void SetActive(bool value)
         {
             if (m_activeSelf == value) return;
@@ -76,7 +74,7 @@ namespace UnityEngine
             foreach (object attr in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 RequireComponent req = (RequireComponent)attr;
-                foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                foreach (Type r in new[] { req.m_Type0, req.m_Type1 })
                     if (r != null && GetComponent(r) == null && !typeof(Transform).IsAssignableFrom(r)) AddComponent(r);
             }
             if (!(m_transform is RectTransform) && Engine.RequiresRectTransform(type)) UseRectTransform();
@@ -112,30 +110,15 @@ namespace UnityEngine
             return null;
         }
 
-        public Component GetComponent(string type)
-        {
-            foreach (Component c in m_components)
-                if (!c.m_destroyed && c.GetType().Name == type) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>() { return Collect<T>(false, true, false); }
-        public Component[] GetComponents(Type type) { return Array.ConvertAll(Collect<object>(false, true, false, type), o => (Component)o); }
-        public void GetComponents<T>(List<T> results) { results.Clear(); results.AddRange(GetComponents<T>()); }
 
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive) { T[] all = Collect<T>(true, includeInactive, false); return all.Length > 0 ? all[0] : default(T); }
-        public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-        public Component GetComponentInChildren(Type type, bool includeInactive) { object[] all = Collect<object>(true, includeInactive, false, type); return all.Length > 0 ? (Component)all[0] : null; }
         public T[] GetComponentsInChildren<T>() { return Collect<T>(true, false, false); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Collect<T>(true, includeInactive, false); }
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result) { result.Clear(); result.AddRange(Collect<T>(true, includeInactive, false)); }
-        public void GetComponentsInChildren<T>(List<T> result) { GetComponentsInChildren(false, result); }
 
         public T GetComponentInParent<T>() { T[] all = Collect<T>(false, false, true); return all.Length > 0 ? all[0] : default(T); }
         public Component GetComponentInParent(Type type) { object[] all = Collect<object>(false, false, true, type); return all.Length > 0 ? (Component)all[0] : null; }
-        public T[] GetComponentsInParent<T>() { return Collect<T>(false, false, true); }
-        public T[] GetComponentsInParent<T>(bool includeInactive) { return Collect<T>(false, includeInactive, true); }
 
         // Children are searched depth first, the object itself first; parents from the object up.
         // Without includeInactive, objects that are not active in the hierarchy are skipped.
@@ -173,10 +156,6 @@ namespace UnityEngine
                 Walk(child.gameObject, type, includeInactive, result);
         }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = false;
@@ -184,39 +163,6 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && !mb.m_destroyed && Engine.CallMessage(mb, methodName, value)) received = true;
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            foreach (MonoBehaviour mb in GetComponentsInChildren<MonoBehaviour>())
-                Engine.CallMessage(mb, methodName, value);
-        }
-
-        public static GameObject Find(string name)
-        {
-            foreach (GameObject root in Engine.Roots())
-            {
-                Transform found = name.Contains("/") ? root.transform.Find(name.Substring(name.IndexOf('/') + 1)) : null;
-                if (found == null) found = Transform.FindDeep(root.transform, name, true);
-                if (found != null && found.gameObject.activeInHierarchy) return found.gameObject;
-            }
-            return null;
-        }
-
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (Transform t in Engine.FindObjects(typeof(Transform), false))
-                if (t.gameObject.m_tag == tag) list.Add(t.gameObject);
-            return list.ToArray();
         }
     }
 

@@ -29,12 +29,6 @@ namespace UnityEngine
             set { Vector2 r = AnchorReference; m_localPosition = new Vector3(value.x + r.x, value.y + r.y, m_localPosition.z); }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, m_localPosition.z); }
-            set { anchoredPosition = value; m_localPosition.z = value.z; }
-        }
-
         public Vector2 anchorMin { get { return m_anchorMin; } set { Vector2 a = anchoredPosition; m_anchorMin = value; anchoredPosition = a; } }
         public Vector2 anchorMax { get { return m_anchorMax; } set { Vector2 a = anchoredPosition; m_anchorMax = value; anchoredPosition = a; } }
         public Vector2 pivot { get { return m_pivot; } set { m_pivot = value; } }
@@ -51,28 +45,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 offsetMin
-        {
-            get { Rect r = rect; return anchoredPosition - new Vector2(m_pivot.x * r.width, m_pivot.y * r.height) - AnchorMinCornerOffset(); }
-            set { Vector2 d = value - offsetMin; m_sizeDelta -= d; anchoredPosition += new Vector2(d.x * (1f - m_pivot.x), d.y * (1f - m_pivot.y)); }
-        }
-
-        public Vector2 offsetMax
-        {
-            get { Rect r = rect; return anchoredPosition + new Vector2((1f - m_pivot.x) * r.width, (1f - m_pivot.y) * r.height) - AnchorMaxCornerOffset(); }
-            set { Vector2 d = value - offsetMax; m_sizeDelta += d; anchoredPosition += new Vector2(d.x * m_pivot.x, d.y * m_pivot.y); }
-        }
-
-        Vector2 AnchorMinCornerOffset() { Rect pr = ParentRect; return new Vector2((m_anchorMin.x - Mathf.Lerp(m_anchorMin.x, m_anchorMax.x, m_pivot.x)) * pr.width, (m_anchorMin.y - Mathf.Lerp(m_anchorMin.y, m_anchorMax.y, m_pivot.y)) * pr.height); }
-        Vector2 AnchorMaxCornerOffset() { Rect pr = ParentRect; return new Vector2((m_anchorMax.x - Mathf.Lerp(m_anchorMin.x, m_anchorMax.x, m_pivot.x)) * pr.width, (m_anchorMax.y - Mathf.Lerp(m_anchorMin.y, m_anchorMax.y, m_pivot.y)) * pr.height); }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            Rect pr = ParentRect;
-            if (axis == Axis.Horizontal) m_sizeDelta.x = size - (m_anchorMax.x - m_anchorMin.x) * pr.width;
-            else m_sizeDelta.y = size - (m_anchorMax.y - m_anchorMin.y) * pr.height;
-        }
-
         public void GetWorldCorners(Vector3[] corners)
         {
             Rect r = rect;
@@ -81,7 +53,5 @@ namespace UnityEngine
             corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax, 0f));
             corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin, 0f));
         }
-
-        public enum Axis { Horizontal = 0, Vertical = 1 }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the Chartboost SDK (ChartboostSDK): interstitials of a plain ad network, cached per
-// location. A Chartboost component in the scene (as the SDK's prefab, or Chartboost.Create()) raises
+// location. A Chartboost component in the scene (as the SDK's prefab) raises
 // didInitialize the next frame: true when the device has internet. cacheInterstitial loads the next
 // frame (didCacheInterstitial, or didFailToLoadInterstitial offline); showInterstitial shows a cached
 // ad at once, or loads and shows it the next frame: didDisplayInterstitial and "ad: chartboost
@@ -22,15 +22,6 @@ namespace ChartboostSDK
         public static event Action<CBLocation> didCloseInterstitial;
         public static event Action<CBLocation> didCacheInterstitial;
         public static event Action<CBLocation> didDisplayInterstitial;
-
-        public static Chartboost Create()
-        {
-            Chartboost cb = FindObjectOfType<Chartboost>();
-            if (cb) return cb;
-            GameObject go = new GameObject("Chartboost");
-            DontDestroyOnLoad(go);
-            return go.AddComponent<Chartboost>();
-        }
 
         void Start()
         {
@@ -87,7 +78,6 @@ namespace ChartboostSDK
 
         CBLocation(string name) { m_name = name; }
 
-        public static readonly CBLocation Default = new CBLocation("Default");
         public static readonly CBLocation Startup = new CBLocation("Startup");
 
         public static CBLocation locationFromName(string name) { return new CBLocation(name); }

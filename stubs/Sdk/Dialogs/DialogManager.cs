@@ -27,9 +27,6 @@ public class DialogManager
     /// <summary>True while a dialog waits for an answer.</summary>
     public bool isOpen { get { return m_open.Count > 0; } }
 
-    /// <summary>The text of the dialog on top (as logged), or null.</summary>
-    public string openText { get { return isOpen ? m_open[m_open.Count - 1].text : null; } }
-
     public void SetLabel(string decide, string cancel, string close)
     {
         m_decide = decide;

@@ -30,12 +30,6 @@ namespace GooglePlayGames
             Social.Active = Instance;
             return Instance;
         }
-
-        public void ShowLeaderboardUI(string leaderboardId)
-        {
-            if (!localUser.authenticated) ShowLeaderboardUI();
-            else ShowLeaderboard(leaderboardId);
-        }
     }
 }
 

@@ -23,8 +23,6 @@ namespace UnityEngine
         public static ILocalUser localUser { get { return Active.localUser; } }
 
         public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
-        public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
-        public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
     }
 }
 
@@ -33,7 +31,6 @@ namespace UnityEngine.SocialPlatforms
     public interface IUserProfile
     {
         string userName { get; }
-        string id { get; }
         Texture2D image { get; }
     }
 
@@ -45,18 +42,14 @@ namespace UnityEngine.SocialPlatforms
 
     public interface IScore
     {
-        string leaderboardID { get; }
         long value { get; }
         string userID { get; }
-        DateTime date { get; }
     }
 
     public interface ISocialPlatform
     {
         ILocalUser localUser { get; }
         void ReportScore(long score, string board, Action<bool> callback);
-        void ShowAchievementsUI();
-        void ShowLeaderboardUI();
     }
 
     public class Local : ISocialPlatform
@@ -84,10 +77,8 @@ namespace UnityEngine.SocialPlatforms
 
         sealed class Score : IScore
         {
-            public string leaderboardID { get; set; }
             public long value { get; set; }
             public string userID { get; set; }
-            public DateTime date { get; set; }
         }
 
         static readonly Player s_player = new Player();
@@ -111,12 +102,8 @@ namespace UnityEngine.SocialPlatforms
                 List<Score> list;
                 if (!s_boards.TryGetValue(board, out list)) s_boards[board] = list = new List<Score>();
                 Score kept = list.Find(s => s.userID == s_player.id);
-                if (kept == null) list.Add(kept = new Score { leaderboardID = board, userID = s_player.id, value = long.MinValue });
-                if (score > kept.value)
-                {
-                    kept.value = score;
-                    kept.date = DateTime.Now;
-                }
+                if (kept == null) list.Add(kept = new Score { userID = s_player.id, value = long.MinValue });
+                if (score > kept.value) kept.value = score;
                 list.Sort((a, b) => b.value.CompareTo(a.value));
                 Log.Write("social", "score " + score + " reported to " + board);
             }

@@ -63,8 +63,6 @@ namespace UnityEngine.Purchasing
             this.products = products;
         }
 
-        public void InitiatePurchase(string productId) { InitiatePurchase(products.WithID(productId)); }
-
         public void InitiatePurchase(Product product)
         {
             if (product == null) return;
@@ -95,7 +93,6 @@ namespace UnityEngine.Purchasing
 
     public interface IStoreListener
     {
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product i, PurchaseFailureReason p);
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
@@ -105,7 +102,6 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
     }
 
     public interface IExtensionProvider
@@ -153,7 +149,7 @@ namespace UnityEngine.Purchasing
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
             m_products.RemoveAll(p => p.id == id);
-            m_products.Add(new ProductDefinition(id, type));
+            m_products.Add(new ProductDefinition(id));
             return this;
         }
     }
@@ -164,13 +160,11 @@ namespace UnityEngine.Purchasing
     {
         public string id { get; private set; }
         public string storeSpecificId { get; private set; }
-        public ProductType type { get; private set; }
 
-        public ProductDefinition(string id, ProductType type)
+        public ProductDefinition(string id)
         {
             this.id = id;
             storeSpecificId = id;
-            this.type = type;
         }
     }
 

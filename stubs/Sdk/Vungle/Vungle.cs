@@ -1,8 +1,8 @@
 // Stand-in for the Vungle SDK (global Vungle class): rewarded videos of a plain ad network. After
 // init, a video is ready from the next frame on while the device has internet. playAdWithOptions plays
 // it: onAdStartedEvent and "ad: vungle video shown"; after StandIn.Sdk.adSeconds of unscaled time the
-// video ends by itself, watched to the end (onAdFinishedEvent with IsCompletedView, "ad: vungle video
-// closed"), and the next one is ready the frame after.
+// video ends by itself (onAdFinishedEvent, "ad: vungle video closed"), and the next one is ready the
+// frame after.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -36,21 +36,15 @@ public static class Vungle
         s_playing = true;
         Log.Write("ad", "vungle video shown");
         if (onAdStartedEvent != null) onAdStartedEvent();
-        float seconds = StandIn.Sdk.adSeconds;
-        SdkRunner.After(seconds, () =>
+        SdkRunner.After(StandIn.Sdk.adSeconds, () =>
         {
             s_playing = false;
             s_readyFrame = Time.frameCount + 1;
             Log.Write("ad", "vungle video closed");
             if (onAdFinishedEvent != null)
-                onAdFinishedEvent(new AdFinishedEventArgs { IsCompletedView = true, TimeWatched = seconds, TotalDuration = seconds });
+                onAdFinishedEvent(new AdFinishedEventArgs());
         });
     }
 }
 
-public class AdFinishedEventArgs : EventArgs
-{
-    public bool IsCompletedView { get; set; }
-    public double TimeWatched { get; set; }
-    public double TotalDuration { get; set; }
-}
+public class AdFinishedEventArgs : EventArgs { }

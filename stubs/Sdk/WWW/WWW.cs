@@ -28,10 +28,7 @@ namespace UnityEngine
         public WWW(string url) { m_url = url; }
         public WWW(string url, WWWForm form) { m_url = url; m_form = form; }
 
-        public string url { get { return m_url; } }
-        public bool isDone { get { Fetch(); return true; } }
         public override bool keepWaiting { get { Fetch(); return false; } }
-        public byte[] bytes { get { Fetch(); return m_bytes; } }
         public string text { get { Fetch(); return Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF'); } }
         public string error { get { Fetch(); return m_error; } }
         public Dictionary<string, string> responseHeaders { get { Fetch(); return m_headers; } }

@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine.Animator: it keeps bool parameters and triggers (a trigger is consumed at the
-// frame's end) but plays no animation. What the game needs from its clips is their animation events,
+// Stand-in for UnityEngine.Animator: it takes bool parameters and triggers but keeps no parameter (nothing
+// reads them back) and plays no animation. What the game needs from its clips is their animation events,
 // which the scene setup declares with AddClipEvent(trigger, time, function): when SetTrigger(trigger) is
 // called, `time` seconds of game time later (scaled, times speed) the Animator sends `function` to its
 // GameObject (SendMessage, DontRequireReceiver). A null trigger is the entry state: its events are timed
@@ -27,8 +27,6 @@ namespace UnityEngine
         }
 
         List<ClipEvent> m_ClipEvents = new List<ClipEvent>();
-        [NonSerialized] readonly Dictionary<int, bool> m_params = new Dictionary<int, bool>();
-        [NonSerialized] readonly List<int> m_triggers = new List<int>();
         [NonSerialized] readonly List<Pending> m_pending = new List<Pending>();
         [NonSerialized] bool m_wasLive;
 
@@ -50,24 +48,16 @@ namespace UnityEngine
             return (int)h;
         }
 
-        public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-        public void SetBool(int id, bool value) { m_params[id] = value; }
-        public bool GetBool(string name) { return GetBool(StringToHash(name)); }
-        public bool GetBool(int id) { bool v; return m_params.TryGetValue(id, out v) && v; }
+        public void SetBool(int id, bool value) { }
 
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 
         public void SetTrigger(int id)
         {
             if (!ComponentTicker.Live(this)) return;
-            m_params[id] = true;
-            if (!m_triggers.Contains(id)) m_triggers.Add(id);
             m_pending.RemoveAll(p => p.clip.trigger != null && StringToHash(p.clip.trigger) == id);
             Schedule(c => c.trigger != null && StringToHash(c.trigger) == id);
         }
-
-        public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-        public void ResetTrigger(int id) { m_params[id] = false; m_triggers.Remove(id); }
 
         void Schedule(Predicate<ClipEvent> match)
         {
@@ -95,8 +85,6 @@ namespace UnityEngine
                 gameObject.SendMessage(p.clip.function, null, SendMessageOptions.DontRequireReceiver);
                 if (!ComponentTicker.Live(this)) { m_pending.Clear(); break; }
             }
-            foreach (int id in m_triggers) m_params[id] = false;
-            m_triggers.Clear();
         }
     }
 }

@@ -33,26 +33,18 @@ namespace UnityEngine.EventSystems
         void OnDisable() { s_systems.Remove(this); }
 
         public bool IsPointerOverGameObject() { return PointerInput.IsOverUI(); }
-        public bool IsPointerOverGameObject(int pointerId) { return PointerInput.IsOverUI(); }
     }
 
     public class BaseEventData
     {
         public BaseEventData(EventSystem eventSystem) { }
-
-        public bool used { get; private set; }
-        public void Use() { used = true; }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { pointerId = -1; }
+        public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 
-        public int pointerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public Vector2 delta { get; set; }
-        public GameObject pointerPress { get; set; }
     }
 
     public interface IEventSystemHandler { }

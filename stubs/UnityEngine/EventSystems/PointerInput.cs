@@ -16,9 +16,6 @@ namespace UnityEngine.EventSystems
         static GameObject s_pressed;
         static PointerEventData s_data;
 
-        /// <summary>The object that received the last Down and has not had its Up yet.</summary>
-        public static GameObject pressed { get { return s_pressed; } }
-
         internal static bool IsOverUI() { return hovered != null && CanReach(hovered); }
 
         /// <summary>Whether a UI raycast reaches the object: active in the hierarchy, its Graphic (if any)
@@ -40,10 +37,9 @@ namespace UnityEngine.EventSystems
             hovered = go;
             s_pressed = null;
             if (!CanReach(go)) return false;
-            s_data = new PointerEventData(EventSystem.current) { position = screenPos, pressPosition = screenPos };
+            s_data = new PointerEventData(EventSystem.current) { position = screenPos };
             GameObject target = Handler<IPointerDownHandler>(go);
             s_pressed = target ?? Handler<IPointerClickHandler>(go);
-            s_data.pointerPress = s_pressed;
             if (target != null) Execute<IPointerDownHandler>(target, h => h.OnPointerDown(s_data));
             return true;
         }
@@ -56,20 +52,10 @@ namespace UnityEngine.EventSystems
             GameObject pressed = s_pressed;
             s_pressed = null;
             if (pressed == null) return;
-            s_data.delta = screenPos - s_data.position;
             s_data.position = screenPos;
             Execute<IPointerUpHandler>(pressed, h => h.OnPointerUp(s_data));
             if (CanReach(go) && Handler<IPointerClickHandler>(go) == pressed)
                 Execute<IPointerClickHandler>(pressed, h => h.OnPointerClick(s_data));
-            s_data.pointerPress = null;
-        }
-
-        /// <summary>Down and Up on the same object: a tap.</summary>
-        public static bool Tap(GameObject go, Vector2 screenPos)
-        {
-            bool reached = Down(go, screenPos);
-            Up(go, screenPos);
-            return reached;
         }
 
         static bool Receives(Component c) { return !(c is Behaviour b) || b.isActiveAndEnabled; }

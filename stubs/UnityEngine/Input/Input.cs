@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Input (with KeyCode, Touch and TouchPhase), driven by the host through the
 // Set* methods. A change the host makes between frames shows from the next frame: GetKeyDown/Up (and
-// the mouse buttons' Down/Up, a touch's Began/Ended, the scroll delta) last that one frame and are
-// cleared at its end. A touch's phase is the host's; after a frame Began/Moved become Stationary.
-// GetAxis returns the raw value (no smoothing).
+// the mouse buttons' Down/Up, a touch's Began/Ended) last that one frame and are cleared at its end.
+// A touch's phase is the host's; after a frame Began/Moved become Stationary. GetAxis returns the raw
+// value (no smoothing); the host has no scroll wheel, so "Mouse ScrollWheel" is always 0.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -16,7 +16,6 @@ namespace UnityEngine
         static readonly HashSet<KeyCode> s_up = new HashSet<KeyCode>();
         static readonly List<Touch> s_touches = new List<Touch>();
         static Vector3 s_mousePosition;
-        static float s_scroll;
 
         static Input() { Engine.onFrameEnd += EndFrame; }
 
@@ -53,7 +52,7 @@ namespace UnityEngine
             {
                 case "Horizontal": return Axis(KeyCode.LeftArrow, KeyCode.A, KeyCode.RightArrow, KeyCode.D);
                 case "Vertical": return Axis(KeyCode.DownArrow, KeyCode.S, KeyCode.UpArrow, KeyCode.W);
-                case "Mouse ScrollWheel": return s_scroll;
+                case "Mouse ScrollWheel": return 0f;
                 default: throw new ArgumentException("Input Axis " + axisName + " is not setup.\n To change the input settings use: Edit -> Settings -> Input");
             }
         }
@@ -82,25 +81,14 @@ namespace UnityEngine
 
         public static void SetMousePosition(Vector2 position) { s_mousePosition = new Vector3(position.x, position.y, 0f); }
 
-        /// <summary>The scroll wheel's movement for the next frame ("Mouse ScrollWheel").</summary>
-        public static void SetScroll(float delta) { s_scroll = delta; }
-
-        /// <summary>Puts a finger (id 0 unless given) on the screen with the given phase; deltaPosition is
-        /// its move since the last call. After a frame Began and Moved turn Stationary, Ended and Canceled go.</summary>
+        /// <summary>Puts a finger (id 0 unless given) on the screen with the given phase. After a frame
+        /// Began and Moved turn Stationary, Ended and Canceled go.</summary>
         public static void SetTouch(TouchPhase phase, Vector2 position, int fingerId = 0)
         {
             int i = s_touches.FindIndex(t => t.fingerId == fingerId);
             Touch touch = new Touch { fingerId = fingerId, position = position, phase = phase };
-            touch.deltaPosition = i >= 0 ? position - s_touches[i].position : Vector2.zero;
             if (i >= 0) s_touches[i] = touch;
             else s_touches.Add(touch);
-        }
-
-        /// <summary>All the fingers at once, as given.</summary>
-        public static void SetTouches(params Touch[] touches)
-        {
-            s_touches.Clear();
-            s_touches.AddRange(touches);
         }
 
         public static void ClearTouches() { s_touches.Clear(); }
@@ -109,13 +97,11 @@ namespace UnityEngine
         {
             s_down.Clear();
             s_up.Clear();
-            s_scroll = 0f;
             s_touches.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
             for (int i = 0; i < s_touches.Count; i++)
             {
                 Touch t = s_touches[i];
                 t.phase = TouchPhase.Stationary;
-                t.deltaPosition = Vector2.zero;
                 s_touches[i] = t;
             }
         }
@@ -127,7 +113,6 @@ namespace UnityEngine
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
         public TouchPhase phase { get; set; }
     }
 

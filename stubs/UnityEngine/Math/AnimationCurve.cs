@@ -71,8 +71,6 @@ namespace UnityEngine
             }
         }
 
-        public int length { get { return m_Keys.Length; } }
-
         public float Evaluate(float time)
         {
             int n = m_Keys.Length;
@@ -127,17 +125,6 @@ namespace UnityEngine
             return new AnimationCurve(
                 new Keyframe(timeStart, valueStart, 0f, 0f),
                 new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        // Straight line from (timeStart, valueStart) to (timeEnd, valueEnd).
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd)
-                return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(
-                new Keyframe(timeStart, valueStart, 0f, tangent),
-                new Keyframe(timeEnd, valueEnd, tangent, 0f));
         }
     }
 }

@@ -1,5 +1,5 @@
-// Stands in for Unity's Color: an RGBA color with float components in 0..1, Unity's
-// operators, approximate equality, Lerp, HSV conversion and Vector4 conversions.
+// Stands in for Unity's Color: an RGBA color with float components in 0..1, approximate
+// equality, Lerp, HSV conversion and the conversion to Vector4.
 using System;
 using System.Globalization;
 
@@ -89,13 +89,6 @@ namespace UnityEngine
             return c;
         }
 
-        public static Color operator +(Color a, Color b) { return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a); }
-        public static Color operator -(Color a, Color b) { return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a); }
-        public static Color operator *(Color a, Color b) { return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a); }
-        public static Color operator *(Color a, float d) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
-        public static Color operator *(float d, Color a) { return new Color(a.r * d, a.g * d, a.b * d, a.a * d); }
-        public static Color operator /(Color a, float d) { return new Color(a.r / d, a.g / d, a.b / d, a.a / d); }
-
         // Approximate, as Unity compares colors as Vector4s.
         public static bool operator ==(Color lhs, Color rhs)
         {
@@ -108,7 +101,6 @@ namespace UnityEngine
         }
 
         public static implicit operator Vector4(Color c) { return new Vector4(c.r, c.g, c.b, c.a); }
-        public static implicit operator Color(Vector4 v) { return new Color(v.x, v.y, v.z, v.w); }
 
         public bool Equals(Color other)
         {

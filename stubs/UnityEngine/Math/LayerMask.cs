@@ -12,12 +12,6 @@ namespace UnityEngine
 
         private int m_Mask;
 
-        public int value
-        {
-            get { return m_Mask; }
-            set { m_Mask = value; }
-        }
-
         public static implicit operator int(LayerMask mask)
         {
             return mask.m_Mask;
@@ -51,14 +45,6 @@ namespace UnityEngine
             s_LayerNames[layer] = name ?? "";
         }
 
-        // Empty string for an unnamed or out-of-range layer.
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer >= 32)
-                return "";
-            return s_LayerNames[layer];
-        }
-
         // -1 when no layer has that name.
         public static int NameToLayer(string layerName)
         {
@@ -70,21 +56,6 @@ namespace UnityEngine
                     return i;
             }
             return -1;
-        }
-
-        // Mask with the bits of the named layers; unknown names are skipped.
-        public static int GetMask(params string[] layerNames)
-        {
-            if (layerNames == null)
-                throw new ArgumentNullException("layerNames");
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1)
-                    mask |= 1 << layer;
-            }
-            return mask;
         }
     }
 }

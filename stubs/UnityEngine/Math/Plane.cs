@@ -28,13 +28,6 @@ namespace UnityEngine
             m_Distance = d;
         }
 
-        // Through three points; the normal follows the winding a -> b -> c.
-        public Plane(Vector3 a, Vector3 b, Vector3 c)
-        {
-            m_Normal = Vector3.Cross(b - a, c - a).normalized;
-            m_Distance = -Vector3.Dot(m_Normal, a);
-        }
-
         public Vector3 normal
         {
             get { return m_Normal; }
@@ -45,17 +38,6 @@ namespace UnityEngine
         {
             get { return m_Distance; }
             set { m_Distance = value; }
-        }
-
-        // Signed distance: positive on the side the normal points to.
-        public float GetDistanceToPoint(Vector3 point)
-        {
-            return Vector3.Dot(m_Normal, point) + m_Distance;
-        }
-
-        public bool GetSide(Vector3 point)
-        {
-            return Vector3.Dot(m_Normal, point) + m_Distance > 0f;
         }
 
         // Distance along the ray to the plane; false when parallel or the hit is behind the

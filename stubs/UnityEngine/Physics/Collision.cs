@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Collision and ContactPoint: what OnCollisionEnter receives, seen from the
-// receiver: the other collider, its object and body, one contact point (the middle of the two
+// receiver: the other collider and its object, one contact point (the middle of the two
 // bounds' overlap) and the other body's velocity relative to the receiver's.
 namespace UnityEngine
 {
@@ -18,8 +18,6 @@ namespace UnityEngine
 
         public Collider collider { get { return m_Collider; } }
         public GameObject gameObject { get { return m_Collider.gameObject; } }
-        public Transform transform { get { return m_Collider.transform; } }
-        public Rigidbody rigidbody { get { return m_Collider.attachedRigidbody; } }
         public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
         public ContactPoint[] contacts { get { return m_Contacts; } }
     }

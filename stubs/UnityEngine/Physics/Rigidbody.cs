@@ -80,7 +80,6 @@ namespace UnityEngine
         }
 
         public void AddRelativeForce(Vector3 force) { AddForce(transform.rotation * force, ForceMode.Force); }
-        public void AddRelativeForce(Vector3 force, ForceMode mode) { AddForce(transform.rotation * force, mode); }
         public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
 
         // The torque goes through the inertia tensor in the body's axes and comes back to world axes.
@@ -98,7 +97,6 @@ namespace UnityEngine
         }
 
         public void AddRelativeTorque(Vector3 torque) { AddTorque(transform.rotation * torque, ForceMode.Force); }
-        public void AddRelativeTorque(Vector3 torque, ForceMode mode) { AddTorque(transform.rotation * torque, mode); }
 
         /// <summary>Moves the body there at the next fixed step.</summary>
         public void MovePosition(Vector3 position) { m_movePosition = position; }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Mesh: vertices, triangles and bounds, no GPU side. Assigning vertices
+// Stand-in for UnityEngine.Mesh: vertices and bounds, no GPU side. Assigning vertices
 // recalculates the bounds, as in Unity; a mesh made only to give a size can set bounds directly.
 using System;
 using System.Collections.Generic;
@@ -8,7 +8,6 @@ namespace UnityEngine
     public sealed class Mesh : Object
     {
         Vector3[] m_Vertices = new Vector3[0];
-        int[] m_Triangles = new int[0];
         Bounds m_Bounds;
         [NonSerialized] internal MeshFilter m_owner;
 
@@ -18,12 +17,6 @@ namespace UnityEngine
         {
             get { return (Vector3[])m_Vertices.Clone(); }
             set { m_Vertices = value != null ? (Vector3[])value.Clone() : new Vector3[0]; RecalculateBounds(); }
-        }
-
-        public int[] triangles
-        {
-            get { return (int[])m_Triangles.Clone(); }
-            set { m_Triangles = value != null ? (int[])value.Clone() : new int[0]; }
         }
 
         public Bounds bounds { get { return m_Bounds; } set { m_Bounds = value; } }
@@ -46,7 +39,7 @@ namespace UnityEngine
         /// <summary>The copy MeshFilter.mesh makes on first read.</summary>
         internal Mesh Copy(MeshFilter owner)
         {
-            return new Mesh { name = name + " Instance", m_Vertices = m_Vertices, m_Triangles = m_Triangles, m_Bounds = m_Bounds, m_owner = owner };
+            return new Mesh { name = name + " Instance", m_Vertices = m_Vertices, m_Bounds = m_Bounds, m_owner = owner };
         }
     }
 }

@@ -4,8 +4,8 @@
 // main.loop. Unity's defaults hold: duration 5, loop on, playOnAwake on (played the first frame its object
 // is active, checked at each frame's end); deactivating the object stops it. As in Unity, adding a
 // ParticleSystem adds its ParticleSystemRenderer (the object's Renderer, holding the particles' material).
-// Collisions: the physics stand-in may call ReportCollision, which keeps the event for GetCollisionEvents
-// until the frame's end and sends OnParticleCollision(other) to the system's scripts.
+// Collisions: Emit's hit is kept for GetCollisionEvents until the frame's end and OnParticleCollision(other)
+// is sent to the system's scripts.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -65,9 +65,6 @@ namespace UnityEngine
                 foreach (ParticleSystem child in GetComponentsInChildren<ParticleSystem>(true)) child.m_playing = false;
         }
 
-        /// <summary>Removes the live particles: there are none.</summary>
-        public void Clear() { }
-
         /// <summary>Emitted particles fly along the system's forward axis; the first collider they meet
         /// is reported as a collision (OnParticleCollision), as the collision module would.</summary>
         public void Emit(int count)
@@ -76,12 +73,12 @@ namespace UnityEngine
             Log.Write("particle", name + " x" + count);
             RaycastHit hit;
             if (Physics.Raycast(transform.position, transform.forward, out hit))
-                ReportCollision(hit.collider.gameObject, hit.point, hit.normal, transform.forward, hit.collider);
+                ReportCollision(hit.collider.gameObject, hit.point);
         }
 
-        internal void ReportCollision(GameObject other, Vector3 intersection, Vector3 normal, Vector3 velocity, Component collider)
+        void ReportCollision(GameObject other, Vector3 intersection)
         {
-            m_collisions.Add(new KeyValuePair<GameObject, ParticleCollisionEvent>(other, new ParticleCollisionEvent(intersection, normal, velocity, collider)));
+            m_collisions.Add(new KeyValuePair<GameObject, ParticleCollisionEvent>(other, new ParticleCollisionEvent(intersection)));
             gameObject.SendMessage("OnParticleCollision", other, SendMessageOptions.DontRequireReceiver);
         }
 

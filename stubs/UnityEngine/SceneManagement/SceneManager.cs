@@ -9,23 +9,14 @@ namespace UnityEngine.SceneManagement
 {
     public struct Scene
     {
-        public string name { get; internal set; }
         public int buildIndex { get; internal set; }
-        public bool IsValid() { return name != null; }
-        public bool isLoaded { get { return name != null; } }
     }
-
-    public enum LoadSceneMode { Single = 0, Additive = 1 }
 
     public static class SceneManager
     {
         static readonly List<KeyValuePair<string, Action>> s_scenes = new List<KeyValuePair<string, Action>>();
         static Scene s_active;
         static int s_pending = -1;
-
-        public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
-        public static int sceneCountInBuildSettings { get { return s_scenes.Count; } }
 
         /// <summary>Adds a scene to the build settings: its name and the code that creates its objects.</summary>
         public static void RegisterScene(string name, Action build)
@@ -34,15 +25,11 @@ namespace UnityEngine.SceneManagement
             s_scenes.Add(new KeyValuePair<string, Action>(name, build));
         }
 
-        public static void ClearScenes() { s_scenes.Clear(); s_active = default(Scene); s_pending = -1; }
-
         public static Scene GetActiveScene() { return s_active; }
 
-        public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName) { LoadScene(IndexOf(sceneName), LoadSceneMode.Single); }
-        public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(IndexOf(sceneName), mode); }
+        public static void LoadScene(string sceneName) { LoadScene(IndexOf(sceneName)); }
 
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
+        public static void LoadScene(int sceneBuildIndex)
         {
             if (sceneBuildIndex < 0 || sceneBuildIndex >= s_scenes.Count)
             {
@@ -51,9 +38,6 @@ namespace UnityEngine.SceneManagement
             }
             s_pending = sceneBuildIndex;
         }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { LoadScene(sceneBuildIndex); return new AsyncOperation(); }
-        public static AsyncOperation LoadSceneAsync(string sceneName) { LoadScene(sceneName); return new AsyncOperation(); }
 
         static int IndexOf(string name)
         {
@@ -82,8 +66,7 @@ namespace UnityEngine.SceneManagement
             Engine.DestroyScene();
             string name = s_scenes[index].Key;
             Log.Write("scene", name);
-            s_active = new Scene { name = name, buildIndex = index };
-            Time.levelLoadTime = Time.timeAsDouble;
+            s_active = new Scene { buildIndex = index };
             List<GameObject> before = new List<GameObject>(Engine.Roots());
             Engine.building = true;
             try { s_scenes[index].Value(); }
@@ -92,7 +75,6 @@ namespace UnityEngine.SceneManagement
             foreach (GameObject go in Engine.Roots())
                 if (!before.Contains(go)) built.Add(go);
             Engine.ActivateScene(built);
-            sceneLoaded?.Invoke(s_active, LoadSceneMode.Single);
         }
     }
 }

@@ -1,8 +1,7 @@
 // Stand-ins for UnityEngine.Canvas, CanvasGroup and CanvasRenderer. Nothing is drawn: the Canvas keeps
 // its settings (scaleFactor is what the scene sets, there is no CanvasScaler), a CanvasGroup's
-// blocksRaycasts and interactable are read by PointerInput and Selectable, and the CanvasRenderer
-// keeps the alpha that Graphic.CrossFadeAlpha fades (computed from the clock when read).
-using System;
+// blocksRaycasts and interactable are read by PointerInput and Selectable, and the CanvasRenderer keeps
+// nothing (no one reads the alpha Graphic.CrossFadeAlpha would fade).
 
 namespace UnityEngine
 {
@@ -51,28 +50,5 @@ namespace UnityEngine
         }
     }
 
-    public sealed class CanvasRenderer : Component
-    {
-        [NonSerialized] float m_From = 1f, m_To = 1f, m_Duration;
-        [NonSerialized] double m_Start;
-        [NonSerialized] bool m_Unscaled;
-
-        public float GetAlpha()
-        {
-            if (m_Duration <= 0f) return m_To;
-            double now = m_Unscaled ? Time.unscaledTimeAsDouble : Time.timeAsDouble;
-            return Mathf.Lerp(m_From, m_To, (float)((now - m_Start) / m_Duration));
-        }
-
-        public void SetAlpha(float alpha) { Fade(alpha, 0f, false); }
-
-        internal void Fade(float alpha, float duration, bool unscaled)
-        {
-            m_From = GetAlpha();
-            m_To = alpha;
-            m_Duration = duration;
-            m_Unscaled = unscaled;
-            m_Start = unscaled ? Time.unscaledTimeAsDouble : Time.timeAsDouble;
-        }
-    }
+    public sealed class CanvasRenderer : Component { }
 }

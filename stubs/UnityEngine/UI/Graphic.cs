@@ -1,7 +1,7 @@
 // Stand-ins for UnityEngine.UI's Graphic, Image and Text (and UnityEngine.TextAnchor). Nothing is drawn:
 // they keep what the scripts set (color, sprite, fillAmount, text) for the host to read; raycastTarget
-// and enabled decide whether PointerInput reaches the object; CrossFadeAlpha fades the CanvasRenderer's
-// alpha over time as Unity does, leaving color unchanged.
+// and enabled decide whether PointerInput reaches the object; CrossFadeAlpha changes nothing (no one reads
+// the CanvasRenderer's alpha it would fade, and color stays as it is).
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -19,11 +19,7 @@ namespace UnityEngine.UI
 
         public CanvasRenderer canvasRenderer { get { return GetComponent<CanvasRenderer>(); } }
 
-        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-        {
-            CanvasRenderer r = canvasRenderer;
-            if (r != null) r.Fade(alpha, duration, ignoreTimeScale);
-        }
+        public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { }
     }
 
     public abstract class MaskableGraphic : Graphic { }
