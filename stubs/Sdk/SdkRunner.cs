@@ -18,6 +18,9 @@ namespace StandIn
     {
         static SdkRunner s_runner;
 
+        /// <summary>Whether the device has internet (the host's `net on|off`).</summary>
+        internal static bool Online { get { return Application.internetReachability != NetworkReachability.NotReachable; } }
+
         static SdkRunner Get()
         {
             if (!s_runner)

@@ -25,12 +25,10 @@ namespace ChartboostSDK
 
         void Start()
         {
-            bool online = Online();
+            bool online = SdkRunner.Online;
             Log.Write("ad", "chartboost " + (online ? "initialized" : "failed to initialize: no internet"));
             if (didInitialize != null) didInitialize(online);
         }
-
-        static bool Online() { return Application.internetReachability != NetworkReachability.NotReachable; }
 
         public static bool hasInterstitial(CBLocation location) { return s_cached.Contains(location.ToString()); }
 
@@ -38,7 +36,7 @@ namespace ChartboostSDK
         {
             SdkRunner.After(0f, () =>
             {
-                if (!Online()) { Fail(location); return; }
+                if (!SdkRunner.Online) { Fail(location); return; }
                 s_cached.Add(location.ToString());
                 if (didCacheInterstitial != null) didCacheInterstitial(location);
             });
@@ -49,7 +47,7 @@ namespace ChartboostSDK
             if (s_cached.Remove(location.ToString())) { Display(location); return; }
             SdkRunner.After(0f, () =>
             {
-                if (Online()) Display(location);
+                if (SdkRunner.Online) Display(location);
                 else Fail(location);
             });
         }

@@ -6,7 +6,6 @@
 // line each time it shows or hides.
 using System;
 using StandIn;
-using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
@@ -53,7 +52,7 @@ namespace GoogleMobileAds.Api
             SdkRunner.After(0f, () =>
             {
                 if (m_destroyed || id != m_request) return;
-                if (Application.internetReachability == NetworkReachability.NotReachable)
+                if (!SdkRunner.Online)
                 {
                     if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
                     return;

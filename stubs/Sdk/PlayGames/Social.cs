@@ -67,7 +67,7 @@ namespace UnityEngine.SocialPlatforms
                 {
                     if (!authenticated)
                     {
-                        s_signedIn = Application.internetReachability != NetworkReachability.NotReachable;
+                        s_signedIn = SdkRunner.Online;
                         Log.Write("social", s_signedIn ? "signed in as Player" : "sign-in failed: no internet");
                     }
                     if (callback != null) callback(s_signedIn);

@@ -26,8 +26,7 @@ public static class Vungle
 
     public static bool isAdvertAvailable()
     {
-        return s_initialized && !s_playing && Time.frameCount >= s_readyFrame
-            && Application.internetReachability != NetworkReachability.NotReachable;
+        return s_initialized && !s_playing && Time.frameCount >= s_readyFrame && SdkRunner.Online;
     }
 
     public static void playAdWithOptions(Dictionary<string, object> options)

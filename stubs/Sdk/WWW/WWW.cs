@@ -51,7 +51,7 @@ namespace UnityEngine
                     m_error = "Cannot resolve destination host";
                     return;
                 }
-                if (!Device.internetReachable) { m_error = "Cannot connect to destination host"; return; }
+                if (!SdkRunner.Online) { m_error = "Cannot connect to destination host"; return; }
                 HttpRequestMessage request = new HttpRequestMessage(m_form == null ? HttpMethod.Get : HttpMethod.Post, uri);
                 if (m_form != null)
                 {

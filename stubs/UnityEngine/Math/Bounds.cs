@@ -1,5 +1,6 @@
 // Stands in for Unity's Bounds: an axis-aligned bounding box stored as center and extents
-// (half the size), with min/max, growth, intersection and closest point.
+// (half the size), with min/max, growth, intersection and closest point; for the stand-ins, the world
+// box around a box that a transform turns (OfBox).
 using System;
 
 namespace UnityEngine
@@ -55,6 +56,16 @@ namespace UnityEngine
         public void Encapsulate(Vector3 point)
         {
             SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
+        }
+
+        /// <summary>The axis-aligned box around the corners of the box min..max moved by toWorld: from
+        /// start (a point inside) grown by each corner, or from the first corner when start is null.</summary>
+        internal static Bounds OfBox(Vector3 min, Vector3 max, Func<Vector3, Vector3> toWorld, Vector3? start)
+        {
+            Bounds b = new Bounds(start ?? toWorld(min), Vector3.zero);
+            for (int i = start.HasValue ? 0 : 1; i < 8; i++)
+                b.Encapsulate(toWorld(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
+            return b;
         }
 
         public void Encapsulate(Bounds bounds)

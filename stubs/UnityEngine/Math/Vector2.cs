@@ -24,7 +24,7 @@ namespace UnityEngine
         public static Vector2 left { get { return new Vector2(-1f, 0f); } }
 
         public float sqrMagnitude { get { return x * x + y * y; } }
-        public float SqrMagnitude() { return x * x + y * y; }
+        public float SqrMagnitude() { return sqrMagnitude; }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 

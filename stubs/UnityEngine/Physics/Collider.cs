@@ -1,7 +1,6 @@
 // Stand-in for UnityEngine.Collider, BoxCollider and SphereCollider: shapes placed by their
 // transform (position, rotation, lossy scale). Physics queries and PhysicsWorld's contacts use
 // them; bounds is the world AABB of the rotated shape (empty when disabled or inactive, as in Unity).
-using System;
 
 namespace UnityEngine
 {
@@ -54,10 +53,7 @@ namespace UnityEngine
         internal override Bounds WorldBounds()
         {
             Vector3 h = size * 0.5f;
-            Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
-            for (int i = 0; i < 8; i++)
-                b.Encapsulate(transform.TransformPoint(center + new Vector3((i & 1) == 0 ? -h.x : h.x, (i & 2) == 0 ? -h.y : h.y, (i & 4) == 0 ? -h.z : h.z)));
-            return b;
+            return Bounds.OfBox(-h, h, p => transform.TransformPoint(center + p), transform.TransformPoint(center));
         }
 
         internal override Vector3 Closest(Vector3 p)

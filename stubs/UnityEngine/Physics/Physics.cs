@@ -55,9 +55,7 @@ namespace UnityEngine
         /// <summary>Tests the colliders' bounds against the bounds of the turned query box.</summary>
         public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation, int layerMask = AllLayers)
         {
-            Bounds box = new Bounds(center, Vector3.zero);
-            for (int i = 0; i < 8; i++)
-                box.Encapsulate(center + orientation * new Vector3((i & 1) == 0 ? -halfExtents.x : halfExtents.x, (i & 2) == 0 ? -halfExtents.y : halfExtents.y, (i & 4) == 0 ? -halfExtents.z : halfExtents.z));
+            Bounds box = Bounds.OfBox(-halfExtents, halfExtents, p => center + orientation * p, center);
             return Fill(Overlap(c => c.WorldBounds().Intersects(box), layerMask), results);
         }
 
@@ -69,7 +67,8 @@ namespace UnityEngine
             return list;
         }
 
-        static int Fill<T>(List<T> found, T[] results)
+        /// <summary>Copies what fits of found into results (Physics2D's NonAlloc query too); the count copied.</summary>
+        internal static int Fill<T>(List<T> found, T[] results)
         {
             int n = Math.Min(found.Count, results.Length);
             for (int i = 0; i < n; i++) results[i] = found[i];

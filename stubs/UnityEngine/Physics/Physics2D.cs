@@ -89,13 +89,7 @@ namespace UnityEngine
 
         public static Collider2D[] OverlapPointAll(Vector2 point) { return Find(point, 0f).ToArray(); }
 
-        public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results)
-        {
-            List<Collider2D> found = Find(point, 0f);
-            int n = Math.Min(found.Count, results.Length);
-            for (int i = 0; i < n; i++) results[i] = found[i];
-            return n;
-        }
+        public static int OverlapPointNonAlloc(Vector2 point, Collider2D[] results) { return Physics.Fill(Find(point, 0f), results); }
 
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius) { return Find(point, radius).ToArray(); }
 

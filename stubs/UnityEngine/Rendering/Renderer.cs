@@ -3,7 +3,6 @@
 // owned by that renderer (filter) the first time and uses it from then on; sharedMaterial is the asset.
 // bounds is the world box around the MeshFilter's mesh, or a unit box at the position when there is none;
 // isVisible is true while some enabled camera's frustum holds those bounds.
-using System;
 using UnityEngine.Rendering;
 
 namespace UnityEngine
@@ -73,13 +72,7 @@ namespace UnityEngine
                 Mesh mesh = filter != null ? filter.sharedMesh : null;
                 if (mesh == null) return new Bounds(transform.position, Vector3.one);
                 Bounds local = mesh.bounds;
-                Bounds world = new Bounds(transform.TransformPoint(local.min), Vector3.zero);
-                for (int i = 1; i < 8; i++)
-                {
-                    Vector3 corner = new Vector3((i & 1) == 0 ? local.min.x : local.max.x, (i & 2) == 0 ? local.min.y : local.max.y, (i & 4) == 0 ? local.min.z : local.max.z);
-                    world.Encapsulate(transform.TransformPoint(corner));
-                }
-                return world;
+                return Bounds.OfBox(local.min, local.max, transform.TransformPoint, null);
             }
         }
 
