@@ -40,17 +40,17 @@ namespace StandIn
             }
         }
 
-        /// <summary>Loads the scene the options name (scene 0 unless set) and runs its first frame.</summary>
+        /// <summary>Loads the scene the options name (scene 0 unless set) and runs its first frame. A scene
+        /// given by index is built before that frame, one given by name at its start (as LoadScene does).</summary>
         public static void Start()
         {
             int index;
-            if (!int.TryParse(s_scene, out index))
+            if (int.TryParse(s_scene, out index))
             {
-                SceneManager.LoadScene(s_scene);
-                Engine.Frame();
-                return;
+                SceneManager.LoadScene(index);
+                SceneManager.ProcessPendingLoad();
             }
-            SceneManager.LoadNow(index);
+            else SceneManager.LoadScene(s_scene);
             Engine.Frame();
         }
 

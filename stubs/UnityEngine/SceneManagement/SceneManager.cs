@@ -54,13 +54,6 @@ namespace UnityEngine.SceneManagement
             Load(index);
         }
 
-        /// <summary>Loads the scene now (the host's first load, before any frame).</summary>
-        public static void LoadNow(int index)
-        {
-            s_pending = -1;
-            Load(index);
-        }
-
         static void Load(int index)
         {
             Engine.DestroyScene();
