@@ -97,7 +97,7 @@ namespace StandIn
         /// <summary>As Unity's serializer leaves them on a new script: no null string, array, list or [Serializable] class.</summary>
         internal static void FillDefaults(MonoBehaviour mb)
         {
-            foreach (FieldInfo f in SerializedFields(mb.GetType(), false))
+            foreach (FieldInfo f in SerializedFields(mb.GetType()))
             {
                 Type t = f.FieldType;
                 if (f.GetValue(mb) != null || typeof(Object).IsAssignableFrom(t) || t.IsValueType) continue;
@@ -110,7 +110,7 @@ namespace StandIn
         static Object CloneAsset(Object original)
         {
             Object copy = (Object)Activator.CreateInstance(original.GetType(), true);
-            CopyFields(original, copy, original.GetType(), new Dictionary<Object, Object>(), true);
+            CopyFields(original, copy, original.GetType(), new Dictionary<Object, Object>());
             copy.name = original.name + "(Clone)";
             return copy;
         }
@@ -133,12 +133,12 @@ namespace StandIn
                 }
             }
             if (src is Behaviour sb) ((Behaviour)dst).m_enabled = sb.m_enabled;
-            CopyFields(src, dst, src.GetType(), map, src.GetType().Assembly == s_stubs);
+            CopyFields(src, dst, src.GetType(), map);
         }
 
         /// <summary>The fields Unity serializes: for the engine's own components every field they keep,
         /// for scripts the public and [SerializeField] ones, without [NonSerialized], static or readonly ones.</summary>
-        static List<FieldInfo> SerializedFields(Type type, bool builtIn)
+        static List<FieldInfo> SerializedFields(Type type)
         {
             List<FieldInfo> list;
             if (s_fields.TryGetValue(type, out list)) return list;
@@ -168,13 +168,13 @@ namespace StandIn
             return t.IsDefined(typeof(SerializableAttribute), false);
         }
 
-        static void CopyFields(object src, object dst, Type type, Dictionary<Object, Object> map, bool builtIn)
+        static void CopyFields(object src, object dst, Type type, Dictionary<Object, Object> map)
         {
-            foreach (FieldInfo f in SerializedFields(type, builtIn))
-                f.SetValue(dst, CopyValue(f.GetValue(src), f.FieldType, map));
+            foreach (FieldInfo f in SerializedFields(type))
+                f.SetValue(dst, CopyValue(f.GetValue(src), map));
         }
 
-        static object CopyValue(object value, Type declared, Dictionary<Object, Object> map)
+        static object CopyValue(object value, Dictionary<Object, Object> map)
         {
             if (value == null) return null;
             if (value is Object o)
@@ -187,13 +187,13 @@ namespace StandIn
             if (value is Array a)
             {
                 Array copy = Array.CreateInstance(t.GetElementType(), a.Length);
-                for (int i = 0; i < a.Length; i++) copy.SetValue(CopyValue(a.GetValue(i), t.GetElementType(), map), i);
+                for (int i = 0; i < a.Length; i++) copy.SetValue(CopyValue(a.GetValue(i), map), i);
                 return copy;
             }
             if (value is IList list && t.IsGenericType)
             {
                 IList copy = (IList)Activator.CreateInstance(t);
-                foreach (object item in list) copy.Add(CopyValue(item, t.GetGenericArguments()[0], map));
+                foreach (object item in list) copy.Add(CopyValue(item, map));
                 return copy;
             }
             if (t.IsValueType || (!Serializable(t) && t.Assembly != s_stubs)) return value;
@@ -203,7 +203,7 @@ namespace StandIn
                 {
                     if (f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
                     object v = f.GetValue(value);
-                    f.SetValue(clone, typeof(Delegate).IsAssignableFrom(f.FieldType) ? v : CopyValue(v, f.FieldType, map));
+                    f.SetValue(clone, typeof(Delegate).IsAssignableFrom(f.FieldType) ? v : CopyValue(v, map));
                 }
             return clone;
         }
