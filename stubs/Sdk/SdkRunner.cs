@@ -7,16 +7,12 @@ using UnityEngine;
 
 namespace StandIn
 {
-    /// <summary>Settings of the SDK stand-ins the host may change.</summary>
-    public static class Sdk
-    {
-        /// <summary>How long a shown ad (interstitial or video) stays on screen before it closes, in unscaled seconds.</summary>
-        public static float adSeconds = 1f;
-    }
-
     internal sealed class SdkRunner : MonoBehaviour
     {
         static SdkRunner s_runner;
+
+        /// <summary>How long a shown ad (interstitial or video) stays on screen before it closes, in unscaled seconds.</summary>
+        internal const float AdSeconds = 1f;
 
         /// <summary>Whether the device has internet (the host's `net on|off`).</summary>
         internal static bool Online { get { return Application.internetReachability != NetworkReachability.NotReachable; } }

@@ -1,10 +1,10 @@
 // Stand-in for the Chartboost SDK (ChartboostSDK): interstitials of a plain ad network, cached per
-// location. A Chartboost component in the scene (as the SDK's prefab) raises
-// didInitialize the next frame: true when the device has internet. cacheInterstitial loads the next
-// frame (didCacheInterstitial, or didFailToLoadInterstitial offline); showInterstitial shows a cached
-// ad at once, or loads and shows it the next frame: didDisplayInterstitial and "ad: chartboost
-// interstitial shown"; after StandIn.Sdk.adSeconds of unscaled time the ad closes by itself
-// (didDismissInterstitial, didCloseInterstitial, "ad: chartboost interstitial closed").
+// location. A Chartboost component in the scene (as the SDK's prefab) raises didInitialize the next
+// frame: true when the device has internet. cacheInterstitial loads the next frame
+// (didCacheInterstitial, or didFailToLoadInterstitial offline); showInterstitial shows a cached ad at
+// once, or loads and shows it the next frame: didDisplayInterstitial and "ad: chartboost interstitial
+// shown"; after a second of unscaled time the ad closes by itself (didDismissInterstitial,
+// didCloseInterstitial, "ad: chartboost interstitial closed").
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -61,7 +61,7 @@ namespace ChartboostSDK
         {
             Log.Write("ad", "chartboost interstitial shown");
             if (didDisplayInterstitial != null) didDisplayInterstitial(location);
-            SdkRunner.After(StandIn.Sdk.adSeconds, () =>
+            SdkRunner.After(SdkRunner.AdSeconds, () =>
             {
                 Log.Write("ad", "chartboost interstitial closed");
                 if (didDismissInterstitial != null) didDismissInterstitial(location);

@@ -1,9 +1,9 @@
 // Stand-in for the Google Mobile Ads plug-in (GoogleMobileAds.Api): interstitials and banners of a plain
 // ad network. A requested ad loads the next frame (OnAdLoaded), or fails (OnAdFailedToLoad) when the
 // device has no internet. A shown interstitial raises OnAdOpening, logs "ad: admob interstitial shown",
-// and closes by itself after StandIn.Sdk.adSeconds of unscaled time (OnAdClosed, "ad: admob
-// interstitial closed"); it is then used up. A banner is on screen once loaded unless hidden, with a log
-// line each time it shows or hides.
+// and closes by itself after a second of unscaled time (OnAdClosed, "ad: admob interstitial closed");
+// it is then used up. A banner is on screen once loaded unless hidden, with a log line each time it
+// shows or hides.
 using System;
 using StandIn;
 
@@ -86,7 +86,7 @@ namespace GoogleMobileAds.Api
             m_loaded = false;
             Log.Write("ad", "admob interstitial shown");
             RaiseOpening();
-            SdkRunner.After(StandIn.Sdk.adSeconds, () =>
+            SdkRunner.After(SdkRunner.AdSeconds, () =>
             {
                 m_showing = false;
                 Log.Write("ad", "admob interstitial closed");

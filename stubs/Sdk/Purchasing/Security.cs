@@ -2,8 +2,9 @@
 // receipt's form and its bundle identifier and decodes nothing: no signature is checked and the store
 // keys are not used. A receipt is Unity IAP's unified JSON {"Store":"...","TransactionID":"...",
 // "Payload":"..."} whose Payload is a JSON string of the purchase data, either Google Play's form
-// {"json":"<purchase data>","signature":"..."} or the purchase data itself:
-// {"packageName":"<bundle id>","productId":"...","orderId":"...","purchaseTime":<ms since 1970>}.
+// {"json":"<purchase data>","signature":"..."} or the purchase data itself; of the purchase data only
+// "packageName" (the bundle id) is read. A valid receipt gives no receipts back (an empty array: the
+// game does not look at them).
 using System;
 using System.Text.Json;
 
@@ -33,8 +34,10 @@ namespace UnityEngine.Purchasing.Security
                         JsonElement data = payload.RootElement;
                         JsonElement json;
                         if (data.TryGetProperty("json", out json))
-                            return Read(JsonDocument.Parse(json.GetString()).RootElement, transaction);
-                        return Read(data, transaction);
+                            CheckBundle(JsonDocument.Parse(json.GetString()).RootElement);
+                        else
+                            CheckBundle(data);
+                        return new IPurchaseReceipt[0];
                     }
                 }
             }
@@ -44,37 +47,13 @@ namespace UnityEngine.Purchasing.Security
             }
         }
 
-        IPurchaseReceipt[] Read(JsonElement data, string transaction)
+        void CheckBundle(JsonElement data)
         {
             if (data.GetProperty("packageName").GetString() != m_bundleId) throw new IAPSecurityException("Invalid bundle id");
-            JsonElement time;
-            DateTime date = data.TryGetProperty("purchaseTime", out time) ? DateTimeOffset.FromUnixTimeMilliseconds(time.GetInt64()).UtcDateTime : DateTime.UtcNow;
-            JsonElement order;
-            string id = data.TryGetProperty("orderId", out order) ? order.GetString() : transaction;
-            return new IPurchaseReceipt[] { new Receipt(data.GetProperty("productId").GetString(), id, date) };
-        }
-
-        sealed class Receipt : IPurchaseReceipt
-        {
-            public string productID { get; private set; }
-            public string transactionID { get; private set; }
-            public DateTime purchaseDate { get; private set; }
-
-            public Receipt(string productID, string transactionID, DateTime purchaseDate)
-            {
-                this.productID = productID;
-                this.transactionID = transactionID;
-                this.purchaseDate = purchaseDate;
-            }
         }
     }
 
-    public interface IPurchaseReceipt
-    {
-        string transactionID { get; }
-        string productID { get; }
-        DateTime purchaseDate { get; }
-    }
+    public interface IPurchaseReceipt { }
 
     public class IAPSecurityException : Exception
     {

@@ -5,8 +5,7 @@
 // Only tests install a paying IStoreBackend; when it pays, the controller hands the listener
 // ProcessPurchase(args) with the product's receipt set to the string the backend returned, which must be
 // in Unity IAP's unified form {"Store":"...","TransactionID":"...","Payload":"..."} (see
-// CrossPlatformValidator for what the payload holds). Prices come from UnityPurchasing.prices, else
-// defaultPrice.
+// CrossPlatformValidator for what the payload holds). Every product costs $0.99.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -30,19 +29,13 @@ namespace UnityEngine.Purchasing
         /// <summary>The store that decides purchases; the unpaid store unless a test installs another.</summary>
         public static IStoreBackend store = new UnpaidStore();
 
-        /// <summary>The stand-in's catalog: localized price strings by product id.</summary>
-        public static readonly Dictionary<string, string> prices = new Dictionary<string, string>();
-        public static string defaultPrice = "$0.99";
+        /// <summary>The localized price string of every product.</summary>
+        const string Price = "$0.99";
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
         {
             List<Product> list = new List<Product>();
-            foreach (ProductDefinition d in builder.m_products)
-            {
-                string price;
-                if (!prices.TryGetValue(d.id, out price)) price = defaultPrice;
-                list.Add(new Product(d, new ProductMetadata(price)));
-            }
+            foreach (ProductDefinition d in builder.m_products) list.Add(new Product(d, new ProductMetadata(Price)));
             StoreController controller = new StoreController(listener, new ProductCollection(list));
             SdkRunner.After(0f, () =>
             {

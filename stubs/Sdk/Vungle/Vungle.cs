@@ -1,8 +1,7 @@
 // Stand-in for the Vungle SDK (global Vungle class): rewarded videos of a plain ad network. After
 // init, a video is ready from the next frame on while the device has internet. playAdWithOptions plays
-// it: onAdStartedEvent and "ad: vungle video shown"; after StandIn.Sdk.adSeconds of unscaled time the
-// video ends by itself (onAdFinishedEvent, "ad: vungle video closed"), and the next one is ready the
-// frame after.
+// it: onAdStartedEvent and "ad: vungle video shown"; after a second of unscaled time the video ends
+// by itself (onAdFinishedEvent, "ad: vungle video closed"), and the next one is ready the frame after.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -35,7 +34,7 @@ public static class Vungle
         s_playing = true;
         Log.Write("ad", "vungle video shown");
         if (onAdStartedEvent != null) onAdStartedEvent();
-        SdkRunner.After(StandIn.Sdk.adSeconds, () =>
+        SdkRunner.After(SdkRunner.AdSeconds, () =>
         {
             s_playing = false;
             s_readyFrame = Time.frameCount + 1;
