@@ -1,34 +1,27 @@
 // Not a Unity or SDK type: the hidden helper the SDK stand-ins run on. A DontDestroyOnLoad object made
 // on demand runs their delayed answers (an ad that loads the next frame, closes a second later) as
-// coroutines in StandIn.Engine's frames, and counts Engine.Reset calls so their static state starts afresh.
+// coroutines in StandIn.Engine's frames.
 using System;
 using System.Collections;
 using UnityEngine;
 
 namespace StandIn
 {
-    /// <summary>Settings of the SDK stand-ins the host may change.</summary>
-    public static class Sdk
-    {
-        /// <summary>How long a shown ad (interstitial or video) stays on screen before it closes, in unscaled seconds.</summary>
-        public static float adSeconds = 1f;
-    }
-
     internal sealed class SdkRunner : MonoBehaviour
     {
         static SdkRunner s_runner;
-        static int s_generation;
 
-        /// <summary>Goes up each time Engine.Reset has cleared the scene (and the runner with it).</summary>
-        internal static int Generation { get { Get(); return s_generation; } }
+        /// <summary>How long a shown ad (interstitial or video) stays on screen before it closes, in unscaled seconds.</summary>
+        internal const float AdSeconds = 1f;
+
+        /// <summary>Whether the device has internet (the host's `net on|off`).</summary>
+        internal static bool Online { get { return Application.internetReachability != NetworkReachability.NotReachable; } }
 
         static SdkRunner Get()
         {
             if (!s_runner)
             {
-                if ((object)s_runner != null) s_generation++;
                 GameObject go = new GameObject("SDK stand-ins");
-                go.hideFlags = HideFlags.HideAndDontSave;
                 DontDestroyOnLoad(go);
                 s_runner = go.AddComponent<SdkRunner>();
             }

@@ -1,12 +1,11 @@
 // Stand-in for the Google Mobile Ads plug-in (GoogleMobileAds.Api): interstitials and banners of a plain
 // ad network. A requested ad loads the next frame (OnAdLoaded), or fails (OnAdFailedToLoad) when the
 // device has no internet. A shown interstitial raises OnAdOpening, logs "ad: admob interstitial shown",
-// and closes by itself after StandIn.Sdk.adSeconds of unscaled time (OnAdClosed, "ad: admob
-// interstitial closed"); it is then used up. A banner is on screen once loaded unless hidden, with a log
-// line each time it shows or hides.
+// and closes by itself after a second of unscaled time (OnAdClosed, "ad: admob interstitial closed");
+// it is then used up. A banner is on screen once loaded unless hidden, with a log line each time it
+// shows or hides.
 using System;
 using StandIn;
-using UnityEngine;
 
 namespace GoogleMobileAds.Api
 {
@@ -27,17 +26,9 @@ namespace GoogleMobileAds.Api
 
     public class AdSize
     {
-        public static readonly AdSize Banner = new AdSize(320, 50);
-        public static readonly AdSize SmartBanner = new AdSize(-1, -2);
+        public static readonly AdSize SmartBanner = new AdSize();
 
-        public int Width { get; private set; }
-        public int Height { get; private set; }
-
-        public AdSize(int width, int height)
-        {
-            Width = width;
-            Height = height;
-        }
+        AdSize() { }
     }
 
     public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
@@ -61,7 +52,7 @@ namespace GoogleMobileAds.Api
             SdkRunner.After(0f, () =>
             {
                 if (m_destroyed || id != m_request) return;
-                if (Application.internetReachability == NetworkReachability.NotReachable)
+                if (!SdkRunner.Online)
                 {
                     if (OnAdFailedToLoad != null) OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "Network Error" });
                     return;
@@ -95,7 +86,7 @@ namespace GoogleMobileAds.Api
             m_loaded = false;
             Log.Write("ad", "admob interstitial shown");
             RaiseOpening();
-            SdkRunner.After(StandIn.Sdk.adSeconds, () =>
+            SdkRunner.After(SdkRunner.AdSeconds, () =>
             {
                 m_showing = false;
                 Log.Write("ad", "admob interstitial closed");

@@ -1,8 +1,8 @@
 // Stand-in for Unity's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms). Local is the
 // default platform and the one Google Play Games' stand-in builds on: signing in signs in the local
 // player "Player" when the device has internet (the next frame; "social: signed in as Player") and fails
-// otherwise. Reported scores are kept in memory, the best one per player and leaderboard, until
-// Engine.Reset; showing the leaderboards logs each leaderboard's id and its kept scores, one line each.
+// otherwise. Reported scores are kept in memory, the best one per player and leaderboard; showing the
+// leaderboards logs each leaderboard's id and its kept scores, one line each.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -23,8 +23,6 @@ namespace UnityEngine
         public static ILocalUser localUser { get { return Active.localUser; } }
 
         public static void ReportScore(long score, string board, Action<bool> callback) { Active.ReportScore(score, board, callback); }
-        public static void ShowAchievementsUI() { Active.ShowAchievementsUI(); }
-        public static void ShowLeaderboardUI() { Active.ShowLeaderboardUI(); }
     }
 }
 
@@ -33,7 +31,6 @@ namespace UnityEngine.SocialPlatforms
     public interface IUserProfile
     {
         string userName { get; }
-        string id { get; }
         Texture2D image { get; }
     }
 
@@ -45,25 +42,21 @@ namespace UnityEngine.SocialPlatforms
 
     public interface IScore
     {
-        string leaderboardID { get; }
         long value { get; }
         string userID { get; }
-        DateTime date { get; }
     }
 
     public interface ISocialPlatform
     {
         ILocalUser localUser { get; }
         void ReportScore(long score, string board, Action<bool> callback);
-        void ShowAchievementsUI();
-        void ShowLeaderboardUI();
     }
 
     public class Local : ISocialPlatform
     {
         sealed class Player : ILocalUser
         {
-            public bool authenticated { get { Fresh(); return s_signedIn; } }
+            public bool authenticated { get { return s_signedIn; } }
             public string userName { get { return authenticated ? "Player" : string.Empty; } }
             public string id { get { return authenticated ? "1" : string.Empty; } }
             public Texture2D image { get { return null; } }
@@ -74,7 +67,7 @@ namespace UnityEngine.SocialPlatforms
                 {
                     if (!authenticated)
                     {
-                        s_signedIn = Application.internetReachability != NetworkReachability.NotReachable;
+                        s_signedIn = SdkRunner.Online;
                         Log.Write("social", s_signedIn ? "signed in as Player" : "sign-in failed: no internet");
                     }
                     if (callback != null) callback(s_signedIn);
@@ -84,30 +77,17 @@ namespace UnityEngine.SocialPlatforms
 
         sealed class Score : IScore
         {
-            public string leaderboardID { get; set; }
             public long value { get; set; }
             public string userID { get; set; }
-            public DateTime date { get; set; }
         }
 
         static readonly Player s_player = new Player();
         static readonly SortedDictionary<string, List<Score>> s_boards = new SortedDictionary<string, List<Score>>();
         static bool s_signedIn;
-        static int s_generation = -1;
-
-        static void Fresh()
-        {
-            int g = SdkRunner.Generation;
-            if (g == s_generation) return;
-            s_generation = g;
-            s_signedIn = false;
-            s_boards.Clear();
-        }
 
         /// <summary>The scores kept for a leaderboard, best first (one per player).</summary>
         public static IScore[] KeptScores(string leaderboardID)
         {
-            Fresh();
             List<Score> list;
             return s_boards.TryGetValue(leaderboardID, out list) ? list.ToArray() : new IScore[0];
         }
@@ -122,12 +102,8 @@ namespace UnityEngine.SocialPlatforms
                 List<Score> list;
                 if (!s_boards.TryGetValue(board, out list)) s_boards[board] = list = new List<Score>();
                 Score kept = list.Find(s => s.userID == s_player.id);
-                if (kept == null) list.Add(kept = new Score { leaderboardID = board, userID = s_player.id, value = long.MinValue });
-                if (score > kept.value)
-                {
-                    kept.value = score;
-                    kept.date = DateTime.Now;
-                }
+                if (kept == null) list.Add(kept = new Score { userID = s_player.id, value = long.MinValue });
+                if (score > kept.value) kept.value = score;
                 list.Sort((a, b) => b.value.CompareTo(a.value));
                 Log.Write("social", "score " + score + " reported to " + board);
             }

@@ -1,8 +1,7 @@
 // Stand-in for the Vungle SDK (global Vungle class): rewarded videos of a plain ad network. After
 // init, a video is ready from the next frame on while the device has internet. playAdWithOptions plays
-// it: onAdStartedEvent and "ad: vungle video shown"; after StandIn.Sdk.adSeconds of unscaled time the
-// video ends by itself, watched to the end (onAdFinishedEvent with IsCompletedView, "ad: vungle video
-// closed"), and the next one is ready the frame after.
+// it: onAdStartedEvent and "ad: vungle video shown"; after a second of unscaled time the video ends
+// by itself (onAdFinishedEvent, "ad: vungle video closed"), and the next one is ready the frame after.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -10,24 +9,14 @@ using UnityEngine;
 
 public static class Vungle
 {
-    static int s_generation = -1;
     static bool s_initialized, s_playing;
     static int s_readyFrame;
 
     public static event Action onAdStartedEvent;
     public static event Action<AdFinishedEventArgs> onAdFinishedEvent;
 
-    static void Fresh()
-    {
-        int g = SdkRunner.Generation;
-        if (g == s_generation) return;
-        s_generation = g;
-        s_initialized = s_playing = false;
-    }
-
     public static void init(string androidAppId, string iosAppId, string winAppId)
     {
-        Fresh();
         if (s_initialized) return;
         s_initialized = true;
         s_readyFrame = Time.frameCount + 1;
@@ -36,9 +25,7 @@ public static class Vungle
 
     public static bool isAdvertAvailable()
     {
-        Fresh();
-        return s_initialized && !s_playing && Time.frameCount >= s_readyFrame
-            && Application.internetReachability != NetworkReachability.NotReachable;
+        return s_initialized && !s_playing && Time.frameCount >= s_readyFrame && SdkRunner.Online;
     }
 
     public static void playAdWithOptions(Dictionary<string, object> options)
@@ -47,21 +34,15 @@ public static class Vungle
         s_playing = true;
         Log.Write("ad", "vungle video shown");
         if (onAdStartedEvent != null) onAdStartedEvent();
-        float seconds = StandIn.Sdk.adSeconds;
-        SdkRunner.After(seconds, () =>
+        SdkRunner.After(SdkRunner.AdSeconds, () =>
         {
             s_playing = false;
             s_readyFrame = Time.frameCount + 1;
             Log.Write("ad", "vungle video closed");
             if (onAdFinishedEvent != null)
-                onAdFinishedEvent(new AdFinishedEventArgs { IsCompletedView = true, TimeWatched = seconds, TotalDuration = seconds });
+                onAdFinishedEvent(new AdFinishedEventArgs());
         });
     }
 }
 
-public class AdFinishedEventArgs : EventArgs
-{
-    public bool IsCompletedView { get; set; }
-    public double TimeWatched { get; set; }
-    public double TotalDuration { get; set; }
-}
+public class AdFinishedEventArgs : EventArgs { }

@@ -1,5 +1,6 @@
 // Stands in for Unity's Bounds: an axis-aligned bounding box stored as center and extents
-// (half the size), with min/max, containment, growth, intersection and closest point.
+// (half the size), with min/max, growth, intersection and closest point; for the stand-ins, the world
+// box around a box that a transform turns (OfBox).
 using System;
 
 namespace UnityEngine
@@ -57,6 +58,16 @@ namespace UnityEngine
             SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
         }
 
+        /// <summary>The axis-aligned box around the corners of the box min..max moved by toWorld: from
+        /// start (a point inside) grown by each corner, or from the first corner when start is null.</summary>
+        internal static Bounds OfBox(Vector3 min, Vector3 max, Func<Vector3, Vector3> toWorld, Vector3? start)
+        {
+            Bounds b = new Bounds(start ?? toWorld(min), Vector3.zero);
+            for (int i = start.HasValue ? 0 : 1; i < 8; i++)
+                b.Encapsulate(toWorld(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
+            return b;
+        }
+
         public void Encapsulate(Bounds bounds)
         {
             Encapsulate(bounds.center - bounds.extents);
@@ -70,25 +81,12 @@ namespace UnityEngine
             m_Extents += new Vector3(amount, amount, amount);
         }
 
-        public void Expand(Vector3 amount)
-        {
-            m_Extents += amount * 0.5f;
-        }
-
         public bool Intersects(Bounds bounds)
         {
             Vector3 aMin = min, aMax = max, bMin = bounds.min, bMax = bounds.max;
             return aMin.x <= bMax.x && aMax.x >= bMin.x
                 && aMin.y <= bMax.y && aMax.y >= bMin.y
                 && aMin.z <= bMax.z && aMax.z >= bMin.z;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 lo = min, hi = max;
-            return point.x >= lo.x && point.x <= hi.x
-                && point.y >= lo.y && point.y <= hi.y
-                && point.z >= lo.z && point.z <= hi.z;
         }
 
         // The point itself when inside, otherwise the nearest point on the box.
@@ -99,16 +97,6 @@ namespace UnityEngine
                 Mathf.Clamp(point.x, lo.x, hi.x),
                 Mathf.Clamp(point.y, lo.y, hi.y),
                 Mathf.Clamp(point.z, lo.z, hi.z));
-        }
-
-        public static bool operator ==(Bounds lhs, Bounds rhs)
-        {
-            return lhs.center == rhs.center && lhs.extents == rhs.extents;
-        }
-
-        public static bool operator !=(Bounds lhs, Bounds rhs)
-        {
-            return !(lhs == rhs);
         }
 
         public bool Equals(Bounds other)

@@ -16,23 +16,12 @@ namespace UnityEngine
             m_Distance = -Vector3.Dot(m_Normal, inPoint);
         }
 
-        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
-        {
-            m_Normal = inNormal.normalized;
-            m_Distance = -Vector3.Dot(m_Normal, inPoint);
-        }
+        public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint) { this = new Plane(inNormal, inPoint); }
 
         public Plane(Vector3 inNormal, float d)
         {
             m_Normal = inNormal.normalized;
             m_Distance = d;
-        }
-
-        // Through three points; the normal follows the winding a -> b -> c.
-        public Plane(Vector3 a, Vector3 b, Vector3 c)
-        {
-            m_Normal = Vector3.Cross(b - a, c - a).normalized;
-            m_Distance = -Vector3.Dot(m_Normal, a);
         }
 
         public Vector3 normal
@@ -45,17 +34,6 @@ namespace UnityEngine
         {
             get { return m_Distance; }
             set { m_Distance = value; }
-        }
-
-        // Signed distance: positive on the side the normal points to.
-        public float GetDistanceToPoint(Vector3 point)
-        {
-            return Vector3.Dot(m_Normal, point) + m_Distance;
-        }
-
-        public bool GetSide(Vector3 point)
-        {
-            return Vector3.Dot(m_Normal, point) + m_Distance > 0f;
         }
 
         // Distance along the ray to the plane; false when parallel or the hit is behind the

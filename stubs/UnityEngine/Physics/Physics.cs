@@ -47,11 +47,6 @@ namespace UnityEngine
 
         // --- Overlaps ---
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
-        {
-            return Overlap(c => (c.Closest(position) - position).sqrMagnitude <= radius * radius, layerMask).ToArray();
-        }
-
         public static int OverlapSphereNonAlloc(Vector3 position, float radius, Collider[] results, int layerMask = AllLayers)
         {
             return Fill(Overlap(c => (c.Closest(position) - position).sqrMagnitude <= radius * radius, layerMask), results);
@@ -60,9 +55,7 @@ namespace UnityEngine
         /// <summary>Tests the colliders' bounds against the bounds of the turned query box.</summary>
         public static int OverlapBoxNonAlloc(Vector3 center, Vector3 halfExtents, Collider[] results, Quaternion orientation, int layerMask = AllLayers)
         {
-            Bounds box = new Bounds(center, Vector3.zero);
-            for (int i = 0; i < 8; i++)
-                box.Encapsulate(center + orientation * new Vector3((i & 1) == 0 ? -halfExtents.x : halfExtents.x, (i & 2) == 0 ? -halfExtents.y : halfExtents.y, (i & 4) == 0 ? -halfExtents.z : halfExtents.z));
+            Bounds box = Bounds.OfBox(-halfExtents, halfExtents, p => center + orientation * p, center);
             return Fill(Overlap(c => c.WorldBounds().Intersects(box), layerMask), results);
         }
 
@@ -74,7 +67,8 @@ namespace UnityEngine
             return list;
         }
 
-        static int Fill<T>(List<T> found, T[] results)
+        /// <summary>Copies what fits of found into results (Physics2D's NonAlloc query too); the count copied.</summary>
+        internal static int Fill<T>(List<T> found, T[] results)
         {
             int n = Math.Min(found.Count, results.Length);
             for (int i = 0; i < n; i++) results[i] = found[i];
@@ -88,18 +82,6 @@ namespace UnityEngine
             return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
         }
 
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(ray.origin, ray.direction, out hit, maxDistance, layerMask);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            RaycastHit hit;
-            return Raycast(origin, direction, out hit, maxDistance, layerMask);
-        }
-
         /// <summary>The nearest hit.</summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
         {
@@ -108,16 +90,6 @@ namespace UnityEngine
             foreach (RaycastHit h in Cast(origin, direction, 0f, maxDistance, layerMask))
                 if (!found || h.distance < hitInfo.distance) { hitInfo = h; found = true; }
             return found;
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Cast(ray.origin, ray.direction, 0f, maxDistance, layerMask).ToArray();
-        }
-
-        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Cast(origin, direction, 0f, maxDistance, layerMask).ToArray();
         }
 
         public static int RaycastNonAlloc(Ray ray, RaycastHit[] results, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
