@@ -39,7 +39,8 @@ public class ExampleTests
             Assert.Contains("log: Floor smudges: 1", s.Output);
             Assert.Contains("log: Carousel smudges: 1", s.Output);
 
-            s.Type("touch begin 80 120\nwait 1\ntouch end 80 120");
+            // The touch is mouse button 0 too: the Thrower throws at it.
+            Assert.Contains("log: Floor smudges: 2", s.Type("touch begin 80 120\nwait 1\ntouch end 80 120"));
             Assert.Contains("rotation=(30.0, 45.0, 258.3)", s.Do("inspect shit"));
             Assert.Contains("log: swipe: Right", s.Type("touch begin 200 900\ntouch move 500 900\ntouch end 500 900"));
             Assert.Contains("log: flipped: hinge anchor (-0.3, 0.5)", s.Do("key F"));

@@ -53,7 +53,7 @@ public class RunTests
             Assert.Contains("sound: hoverboardMove", s.Do("click 360 900"));
             s.Do("wait 1");
             Assert.Contains("rotation=(-0.0, 315.4, 0.0)", s.Do("inspect Player"));
-            s.Type("click 360 900\nwait 1");
+            s.Type("touch begin 360 900\ntouch end 360 900\nwait 1");
             Assert.Contains("rotation=(-0.0, 44.6, 0.0)", s.Do("inspect Player"));
         }
     }

@@ -2,7 +2,8 @@
 // Set* methods. A change the host makes between frames shows from the next frame: GetKeyDown/Up (and
 // the mouse buttons' Down/Up, a touch's Began/Ended) last that one frame and are cleared at its end.
 // A touch's phase is the host's; after a frame Began/Moved become Stationary. GetAxis returns the raw
-// value (no smoothing); the host has no scroll wheel, so "Mouse ScrollWheel" is always 0.
+// value (no smoothing); the host has no scroll wheel, so "Mouse ScrollWheel" is always 0. As on a phone
+// (simulateMouseWithTouches), the first touch also drives mouse button 0 and mousePosition.
 using System;
 using System.Collections.Generic;
 using StandIn;
@@ -89,6 +90,9 @@ namespace UnityEngine
             Touch touch = new Touch { fingerId = fingerId, position = position, phase = phase };
             if (i >= 0) s_touches[i] = touch;
             else s_touches.Add(touch);
+            if (s_touches[0].fingerId != fingerId) return;
+            SetMousePosition(position);
+            SetMouseButton(0, phase != TouchPhase.Ended && phase != TouchPhase.Canceled);
         }
 
         public static void ClearTouches() { s_touches.Clear(); }
