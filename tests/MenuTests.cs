@@ -5,8 +5,6 @@ using Xunit;
 public class MenuTests
 {
     const string Sel = "Canvas/character_selector/", Over = "Canvas/game_over/", Set = "Canvas/settings/";
-    /// <summary>A finger put down mid-screen and moved to the x y that follows.</summary>
-    const string Drag = "touch begin 500 640\ntouch move ";
 
     /// <summary>A field or property of one of the game's objects.</summary>
     static object Of(object o, string member)
@@ -18,6 +16,12 @@ public class MenuTests
     static void Keys(Session s, string key, int times)
     {
         for (int i = 0; i < times; i++) s.Do("key " + key);
+    }
+
+    /// <summary>A finger put down mid-screen, moved to x, held still and lifted.</summary>
+    static string Drag(int x)
+    {
+        return "touch begin 500 640\ntouch move " + x + " 640\nwait 0.2\ntouch end " + x + " 640\nwait 1";
     }
 
     [Fact]
@@ -39,7 +43,7 @@ public class MenuTests
             Assert.Contains(Sel + "name_text: ???\n  " + Sel + "hidden_text: SECRET CHARACTER", s.Screen());
             Keys(s, "LeftArrow", 8);
             Assert.Contains(Sel + "name_text: RANDOM", s.Screen());
-            s.Type(Drag + "600 640\nwait 0.2\ntouch end 600 640\nwait 1");
+            s.Type(Drag(600));
             Assert.Contains(Sel + "name_text: RANDOM", s.Screen());
             s.Do("key LeftArrow");
             Assert.Contains("* " + Sel + "packAll_button", s.Screen());
@@ -54,7 +58,7 @@ public class MenuTests
             s.Do("tap " + Sel + "back_button");
             Assert.Contains("Canvas/start_screen/mode_text", s.Screen());
 
-            Assert.Contains("CharacterChanged/NOVA", s.Type("tap Canvas/start_screen/character_button\n" + Drag + "393 640\nwait 0.2\ntouch end 393 640\nwait 1\ntap " + Sel + "play_button\nwait 2"));
+            Assert.Contains("CharacterChanged/NOVA", s.Type("tap Canvas/start_screen/character_button\n" + Drag(393) + "\ntap " + Sel + "play_button\nwait 2"));
             Assert.Contains("sound: CITY music", s.Type("tap Canvas/start_screen/play_button\nwait 2"));
             Assert.Equal("NOVA", Of(Of(s.Get("Game", "Player"), "character"), "name"));
             s.Type("wait 60\ntap " + Over + "buttons_panel/character_button\ntap " + Sel + "back_button");
