@@ -156,7 +156,7 @@ public class AdHTTPService : MonoBehaviour {
 
         JSONNode data = GetAdsData();
 
-        string promoUrl = (string)data["cross_promo_url"];
+        string promoUrl = data != null ? (string)data["cross_promo_url"] : null;
 
         PlayerPrefs.SetInt("DontShowAds", 1);
         PlayerPrefs.Save();

@@ -78,10 +78,16 @@ public class AdmobVideoController : BaseController {
         }
     }
 
-    public void HandleOnAdOpening(object sender, EventArgs args)
+    public IEnumerator OpeningOnTheMainThread()
     {
+        yield return null;
         CallOnAdOpening(location);
         AdsService.SharedInstance().PauseAudio();
+    }
+
+    public void HandleOnAdOpening(object sender, EventArgs args)
+    {
+        UnityMainThreadDispatcher.Instance().Enqueue(OpeningOnTheMainThread());
     }
 
     public void HandleOnAdLoaded(object sender, EventArgs args) {

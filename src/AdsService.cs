@@ -327,7 +327,7 @@ public class AdsService : MonoBehaviour
 			chartboostController.PlayVideo(location);
 			break;
 		case AdNetwork.ADMOB: 
-			admobController.PlayVideo(location);
+			admobVideoController.PlayVideo(location);
 			break;
 		}
 	}

@@ -327,7 +327,7 @@ public sealed class GameOverScreen : ZALTANOPanel {
       animTime = 0f;
       var coinRectPos = Game.UI.coinRect.position;
 
-      for (int i = 0; i < this.coinPool.Length; i++)
+      for (int i = 0; i < count && i < this.coinPool.Length; i++)
       {
           var coin = coinPool[i];
           StartCoroutine(FlyToCam(coin.transform, UnityEngine.Random.Range(8f, 15f), UnityEngine.Random.Range(0f, 1f), coinRectPos));

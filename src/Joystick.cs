@@ -22,6 +22,7 @@ public class Joystick : MonoBehaviour
 
     private bool _dragging = false;
     private int _touchIndex;
+    private int _fingerId;
     private Vector2 _pressedPos;
     private Vector2 _delta;
     private Vector2 _lastDelta;
@@ -74,6 +75,7 @@ public class Joystick : MonoBehaviour
 
     void Update()
     {
+        _touchIndex = TouchIndexOf(_fingerId);
         if (!_dragging) // Find Touch
         {
             // The loop does not break, so when several touches are on the joystick side, the last
@@ -87,6 +89,7 @@ public class Joystick : MonoBehaviour
                     if (IsOnJoystickSide(t.position))
                     {
                         _touchIndex = i;
+                        _fingerId = t.fingerId;
                         _pressedPos = t.position;
 
                         ShowStick();
@@ -95,9 +98,9 @@ public class Joystick : MonoBehaviour
             }
         }
         
-        else if (_touchIndex < Input.touchCount &&  Input.GetTouch(_touchIndex).phase == TouchPhase.Ended)
+        else if (_touchIndex < 0 || Input.GetTouch(_touchIndex).phase == TouchPhase.Ended || Input.GetTouch(_touchIndex).phase == TouchPhase.Canceled)
         {
-            // The drag ends only when the tracked touch reports the Ended phase.
+            // The drag ends when the tracked finger's touch ends, is cancelled or is gone.
             HideStick();
         }
 
@@ -133,6 +136,16 @@ public class Joystick : MonoBehaviour
     {
         _dragging = false;
         _stickCircle.anchoredPosition = Vector3.zero;
+        _lastDelta = Vector2.zero;
+    }
+
+    int TouchIndexOf(int fingerId)
+    {
+        for (int i = 0; i < Input.touchCount; i++)
+        {
+            if (Input.GetTouch(i).fingerId == fingerId) return i;
+        }
+        return -1;
     }
 
     void DragStick()

@@ -91,7 +91,7 @@ public class RetryScreen : ZALTANOPanel {
 
     public void OnFailedVideo() {
         StartCoroutine(counter());
-        SetMessageTxt(errorText);
+        SetMessageTxt(failedShowingVideoText);
     }
     public void SetMessageTxt(string text) {
         title.text = text;

@@ -113,7 +113,7 @@ public sealed class StartGameScreen : ZALTANOPanel {
             arrowLeft.rectTransform.localScale = new Vector3(-scale, scale, scale);
             arrowRight.rectTransform.localScale = new Vector3(scale2, scale2, scale2);
             arrowLeft.color = arrowLeft.color.SetAlpha(scale);
-            arrowRight.color = arrowLeft.color.SetAlpha(scale2);
+            arrowRight.color = arrowRight.color.SetAlpha(scale2);
 
         } else {
             if (m_targetTime == 0f)

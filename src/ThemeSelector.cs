@@ -24,7 +24,7 @@ public class ThemeSelector : MonoBehaviour {
         m_onSwitch = onSwitch;
         m_themes = themes;
 
-        m_leftButton.onClick.AddListener(OnRightButtonPressed);
+        m_leftButton.onClick.AddListener(OnLeftButtonPressed);
         m_rightButton.onClick.AddListener(OnRightButtonPressed);
 
         OnSwitch(currentTheme);
@@ -41,6 +41,16 @@ public class ThemeSelector : MonoBehaviour {
         
         m_currentTheme = theme;
         m_onSwitch.Invoke(theme);
+    }
+
+    private void OnLeftButtonPressed() {
+        Game.Sound.Play(Game.Sound.guiButton);
+        m_currentTheme--;
+        if (m_currentTheme < -1) {
+            m_currentTheme = m_themes.Length - 1;
+        }
+        OnSwitch(m_currentTheme);
+        Game.analytics.LogEvent("Theme_Selector_Event", "Theme_Changed", "", m_currentTheme);
     }
 
     private void OnRightButtonPressed() {

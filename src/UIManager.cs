@@ -424,6 +424,10 @@ public class UIManager : MonoBehaviour
 		EventManager.onCoinAmountDidChange.AddListener((c) => coinText.text = c.ToString());
 		EventManager.onScoreDidChange.AddListener(OnScoreChange);	
 		EventManager.onNewBestScored.AddListener((s) => bestText.text = Local.Localize("TOP") + " " + s.ToString());
+		EventManager.onNewBestScored.AddListener((score) =>
+			{
+				Game.LogEvent("PlayerStats", "NewHighscore", string.Empty, Game.SaveData.highScore);
+			});
 	}
 
 	/// <summary>
@@ -556,11 +560,6 @@ public class UIManager : MonoBehaviour
 		Game.SaveData.totalTimerSurvived += Game.runTimer;
 		EventManager.overallSurvivalTimeDurationEvent.RaiseEvent(Game.SaveData.totalTimerSurvived);
 
-		EventManager.onNewBestScored.AddListener((score) =>
-			{
-				Game.LogEvent("PlayerStats", "NewHighscore", string.Empty, Game.SaveData.highScore);
-			});
-
 		SetCoinCount(0,1);
 
 		// After a new best only the TOP label is shown; otherwise the label is followed by the
@@ -678,13 +677,13 @@ public class UIManager : MonoBehaviour
 	private IEnumerator loadingUnderHood(Action loadAction)
 	{
 
-		// The ramp starts from the alpha the image had before this call, even though the visible
-		// color is reset to clear.
+		// The ramp starts from the alpha the image had before this call, so an image that is already
+		// opaque stays on as the cover.
 		float a = backroundImage.color.a;
 
 
 		backroundImage.gameObject.SetActive(true);
-		backroundImage.color = Color.clear;
+		backroundImage.color = _backgroundColor.SetAlpha(a);
 
 		ShowLogo();
 		HideAll();

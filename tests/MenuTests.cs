@@ -55,6 +55,9 @@ public class MenuTests
             Assert.Contains("randomTheme_toggle [image randomTheme_toggle_on]", screen);
             Assert.Contains("halloweenTheme_toggle [image halloweenTheme_toggle_off]", screen);
             Assert.Contains("theme_image [image CITY]", screen);
+            s.Do("tap " + Sel + "theme_selector/left_button"); // back to the random world
+            Assert.Contains("theme_image [image random_theme]", s.Screen());
+            s.Do("tap " + Sel + "theme_selector/right_button");
             s.Do("tap " + Sel + "back_button");
             Assert.Contains("Canvas/start_screen/mode_text", s.Screen());
 
@@ -157,6 +160,8 @@ public class MenuTests
             Assert.Contains("Canvas/prize/name_text: " + name, s.Screen());
             s.Do("tap Canvas/prize/play_button");
             Assert.Contains(Over + "attempt_text", s.Screen());
+            s.Do("tap " + Over + "buttons_panel/play_button"); // the prize's flash left the cover opaque: it stays on
+            Assert.Contains("Canvas/background_image [image", s.Screen());
             Assert.Equal(0, s.Exceptions);
 
             Type game = s.Get("Game", "Instance").GetType();

@@ -213,7 +213,7 @@ public class RunEndTests
         {
             s.Do("wait 6");
             Crash(s);
-            s.Type("tap Canvas/retry/back_button\nwait 1");
+            Assert.Contains("analytics: event PlayerStats/NewHighscore/", s.Type("tap Canvas/retry/back_button\nwait 1"));
             Assert.Contains("social: signed in as Player", s.Do("tap Canvas/game_over/buttons_panel/leaderboard_button"));
             s.Do("tap Canvas/game_over/buttons_panel/play_button");
             Play(s);
