@@ -834,7 +834,7 @@ public class Game : MonoBehaviour {
                 case "Saturday": leaderboardToSubmit = "LEADERBOARD_ID_SATURDAY"; break;
             }
 
-			LeaderBoard.ReportScore(_instance._saveData.highScore, leaderboardToSubmit);
+			LeaderBoard.ReportScore(_instance._score, leaderboardToSubmit);
 		}
 		
 		if (highscore < _instance._score)
@@ -860,7 +860,7 @@ public class Game : MonoBehaviour {
         screenShotTaker.TakeScreen(UI.gameOverSnaphotSprite, UI.SaveGameOverSnapshot, () =>
         {
             UI.gameOverScreen.screenShotScoreText.transform.parent.gameObject.SetActive(true);
-            UI.gameOverScreen.screenShotScoreText.text = (score + "\n" + Local.Localize("TOP") + " " + SaveData.highScore);
+            UI.gameOverScreen.screenShotScoreText.text = (score + "\n" + Local.Localize("TOP") + " " + (SaveData.classicMode ? SaveData.classicModeHighscore : SaveData.highScore));
         }, () =>
             {
                 UI.gameOverScreen.screenShotScoreText.transform.parent.gameObject.SetActive(false);

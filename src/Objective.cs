@@ -49,6 +49,7 @@ public class Objective {
 
         public ObjectiveData(Objective o) {
             hash = o._hash;
+            current = o._current;
         }
     }
 

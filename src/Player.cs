@@ -770,7 +770,7 @@ public class Player : MonoBehaviour
         {
             if (!Game.Environment.isPowerUpEnabled)
             {
-                int count = Physics.OverlapBoxNonAlloc(cachedTransform.TransformPoint(boxCollider.center), boxCollider.size, colliderCache, cachedTransform.rotation, 1 << 13);
+                int count = Physics.OverlapBoxNonAlloc(cachedTransform.TransformPoint(boxCollider.center), boxCollider.size * 0.5f, colliderCache, cachedTransform.rotation, 1 << 13);
                 isInsideObstacle = false;
                 bool insideObs = false;
                 for (int i = 0; i < count; i++)
@@ -805,8 +805,7 @@ public class Player : MonoBehaviour
         {
             shakeTimer -= Time.deltaTime;
 
-            ppos += ColliderUtility.RandomVector3(0.1f, 0.6f);
-            _camTransform.position = ppos;
+            _camTransform.position = ppos + ColliderUtility.RandomVector3(0.1f, 0.6f);
             yield return null;
         }
 

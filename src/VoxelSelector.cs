@@ -115,7 +115,7 @@ public class VoxelSelector : MonoBehaviour {
 			if(!axisDown)
 			{
 				axisDown = true;
-				SetCurrent(axis > 0 ? cells.NextIndex(selected) : cells.PreviousIndex(selected));
+				SetCurrent(cells[axis > 0 ? cells.NextIndex(selected) : cells.PreviousIndex(selected)].index);
 			}
 		}
 		else

@@ -80,6 +80,7 @@ public class RunEndTests
             Until(s, "RETRY?");
             s.Do("tap Canvas/retry/back_button");
             Assert.Contains("best_text: TOP 19\n", s.Screen());
+            Assert.Contains("\nTOP 19\"", s.Do("inspect Canvas/screenshot_score/score_text")); // the snapshot's too
             Assert.Equal(0, s.Exceptions);
         }
     }
@@ -222,7 +223,7 @@ public class RunEndTests
             Until(s, "RETRY?");
             best = (int)s.Get("Game", "score");
             string log = s.Do("tap Canvas/retry/back_button");
-            Assert.Matches(@"social: score \d+ reported to LEADERBOARD_ID_[A-Z]+DAY", log);
+            Assert.Matches(@"social: score " + best + " reported to LEADERBOARD_ID_[A-Z]+DAY", log); // the run's score
             Assert.Contains("social: score " + best + " reported to LEADERBOARD_ID_HIGHSCORES", log);
         }
         using (Session s = new Session(seed: 1, data: data))

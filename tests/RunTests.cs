@@ -117,6 +117,24 @@ public class RunTests
         }
     }
 
+    [Fact]
+    public void RidingCloseByAHouseCostsNoLifeAndTheCameraSettlesAfterTheFall()
+    {
+        using (Session s = new Session())
+        {
+            // The README's session: the rider's side passes 0.2 units from a house's wall (x -67.0).
+            s.Type("wait 6\ntap Canvas/start_screen/play_button\nwait 3\nhold LeftArrow 0.5\nwait 3.3");
+            string player = s.Do("inspect Player");
+            Assert.Contains("position=(-67.8, 0.0, -39.2)", player);
+            Assert.Contains("lifes = 2\n", player);
+            // The fall on the last life shakes the camera; it settles back over the rider.
+            s.Do("wait 9");
+            dynamic rider = s.Get("Game", "Player");
+            Assert.True(rider.dead);
+            Assert.Equal((rider.transform.position - rider.camOffset).ToString(), ((dynamic)s.Get("Game", "Camera")).camPosition.ToString());
+        }
+    }
+
     /// <summary>The countdown lights of the launcher in view, e.g. "110".</summary>
     static string Lights(Session s)
     {
