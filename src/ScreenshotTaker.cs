@@ -18,6 +18,11 @@ public class ScreenshotTaker : MonoBehaviour
     cam.targetTexture = rt;
   }
 
+  private void OnDestroy()
+  {
+    RenderTexture.ReleaseTemporary(rt);
+  }
+
   public Texture2D CreateSnapShot()
   {
     resWidth = Screen.width;

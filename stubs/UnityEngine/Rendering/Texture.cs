@@ -82,6 +82,9 @@ namespace UnityEngine
         public static RenderTexture active { get; set; }
 
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer) { return new RenderTexture(width, height, depthBuffer); }
+
+        /// <summary>Gives back a texture GetTemporary handed out (there is no pool here to keep it).</summary>
+        public static void ReleaseTemporary(RenderTexture temp) { }
     }
 
     public sealed class Sprite : Object
