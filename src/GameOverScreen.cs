@@ -388,7 +388,7 @@ public sealed class GameOverScreen : ZALTANOPanel {
   {
     Game.LogEvent("SliderButtons", "SharePressed", string.Empty, 1);
 
-    Game.UI.ShowPhotoFrame(Game.UI.gameOverSnaphotSprite, "I scored " + Game.score + " on #twistyboard @examplegames @exampledev. My top score is " + Game.SaveData.highScore + ". Play now! https://twistyboard.example");
+    Game.UI.ShowPhotoFrame(Game.UI.gameOverSnaphotSprite, "I scored " + Game.score + " on #twistyboard @examplegames @exampledev. My top score is " + (Game.SaveData.classicMode ? Game.SaveData.classicModeHighscore : Game.SaveData.highScore) + ". Play now! https://twistyboard.example");
   }
 
   private void OnAchievementPressed()

@@ -81,6 +81,7 @@ public class RunEndTests
             s.Do("tap Canvas/retry/back_button");
             Assert.Contains("best_text: TOP 19\n", s.Screen());
             Assert.Contains("\nTOP 19\"", s.Do("inspect Canvas/screenshot_score/score_text")); // the snapshot's too
+            Assert.Contains("My top score is 19.", s.Do("tap Canvas/game_over/buttons_panel/share_button") + s.Do("wait 2")); // and the share's
             Assert.Equal(0, s.Exceptions);
         }
     }
