@@ -195,10 +195,14 @@ public class ServiceTests
             s.Do("dialog cancel");
             Assert.Contains("* Canvas/start_screen/settings_button", s.Screen());
             Assert.DoesNotContain("Canvas/settings/", s.Screen());
+            s.Type("tap Canvas/start_screen/character_button\nwait 1\ntap Canvas/character_selector/back_button\nwait 1");
             ToGameOver(s);
             s.Type("tap Canvas/game_over/buttons_panel/settings_button\nwait 1\nkey Escape\nwait 1\ndialog cancel");
             Assert.Contains("* Canvas/game_over/buttons_panel/play_button", s.Screen());
             Assert.DoesNotContain("Canvas/settings/", s.Screen());
+            // The history keeps its newest panels: a second back stays on the game over, not the start screen of before the run.
+            s.Type("key Escape\nwait 1\ndialog cancel");
+            Assert.Contains("* Canvas/game_over/buttons_panel/play_button", s.Screen());
 
             Again(s);
             s.Type("tap Canvas/start_screen/play_button\nwait 2\nkey Escape");

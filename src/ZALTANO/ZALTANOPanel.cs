@@ -118,7 +118,7 @@ namespace ZALTANO
 
                 while (history.Count > 3)
                 {
-                    history.RemoveAt(history.Count - 1);
+                    history.RemoveAt(0);
                 }
             }
         }
