@@ -1,8 +1,8 @@
 /*
  * Example "UIKit": the ZALTANO UI kit and its helpers on one canvas, with a button row ("Buttons")
  * that calls them as a game would. Run it with `--scene UIKit`; `screen` shows the texts and images,
- * the callbacks write "log:" lines. Keys: Space cycles the state image and button, A and D swap
- * both swappers, Return and Escape answer the open dialog.
+ * the callbacks write "log:" lines. Keys: A and D swap both swappers, Return and Escape answer the
+ * open dialog.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,7 +27,8 @@ public static class UIKitScene
 		Transform buttons = Rect("Buttons", canvas, 720f, 100f);
 		buttons.localPosition = new Vector3(0f, -600f, 0f);
 
-		// Dialog menu, shown and hidden through a CurveAnimation (scale and the group's alpha).
+		// Dialog menu, shown at once (its useAnimation is off) and hidden through a CurveAnimation (scale
+		// and the group's alpha).
 		RectTransform dialog = Rect("Dialog", canvas, 500f, 300f);
 		dialog.gameObject.AddComponent<CanvasGroup>();
 		CurveAnimation curve = dialog.gameObject.AddComponent<CurveAnimation>();
@@ -47,16 +48,16 @@ public static class UIKitScene
 		input.loadOnAwake = true;
 		Button("Name", buttons, () => input.ShowDialog("Your name?", name => Debug.Log("name: " + name), () => Debug.Log("name: cancelled")));
 
-		// List: copies its first item under mask/content.
+		// List: copies its first item under mask/content; each tap spawns it afresh, one row longer.
 		RectTransform list = Rect("List", canvas, 300f, 400f);
 		Transform content = Rect("content", Rect("mask", list, 300f, 400f), 300f, 100f);
 		Label("label", Load(Picture("item", content, 300f, 100f).gameObject.AddComponent<Item>(), false).transform);
 		ZALTANOList zlist = Load(list.gameObject.AddComponent<ZALTANOList>());
+		int rows = 2;
 		Button("List", buttons, () =>
 		{
 			zlist.Show();
-			if (zlist.items == null)
-				zlist.SpawnItems(3, (item, i) => item.GetComponentInChildren<Text>().text = "Item " + (i + 1));
+			zlist.SpawnItems(++rows, (item, i) => item.GetComponentInChildren<Text>().text = "Item " + (i + 1));
 		});
 
 		// Popup: grows out of its button and back.
@@ -68,8 +69,9 @@ public static class UIKitScene
 		Set(zpopup, "popupOrigin", popupButton.rectTransform);
 		popupButton.GetComponent<Button>().onClick.AddListener(zpopup.Toggle);
 
-		// Progress bars: a plain one, one showing its percentage, one with load points.
+		// Progress bars: a plain one that hides once loaded, one showing its percentage, one with load points.
 		ZALTANOProgressBar bar = Bar<ZALTANOProgressBar>("Bar", canvas);
+		Set(bar, "hideOnLoad", true);
 		bar.onLoad += () => Debug.Log("bar: loaded");
 		ZALTANOProgressStatusBar status = Bar<ZALTANOProgressStatusBar>("Status", canvas);
 		status.type = ZALTANOProgressStatusBar.StatusType.Percentage;
@@ -97,17 +99,23 @@ public static class UIKitScene
 		slider.gameObject.AddComponent<ZALTANOSlider>();
 		Button("More", buttons, () => uslider.value += 0.25f);
 
-		// State image and state button: Space steps both through their states.
-		States(Picture("Light", canvas, 60f, 60f).gameObject.AddComponent<ZALTANOStateImage>(), "red", "green");
+		// State image and state button: Mute sets both by their states' names.
+		ZALTANOStateImage light = Picture("Light", canvas, 60f, 60f).gameObject.AddComponent<ZALTANOStateImage>();
+		States(light, "red", "green");
 		Image sound = Picture("Sound", canvas, 60f, 60f);
 		Label("label", sound.transform, "on");
-		States(sound.gameObject.AddComponent<ZALTANOStateButton>(), "on", "off");
+		ZALTANOStateButton mute = sound.gameObject.AddComponent<ZALTANOStateButton>();
+		States(mute, "on", "off");
+		Button("Mute", buttons, () => { light.SetState("green"); mute.SetState("off", false); });
 
-		// Swappers: A and D step both; the swipe selector also follows a drag on its container.
-		Swapper<ZALTANOHorizontalSwapper>("Swapper", canvas, false);
-		Swapper<ZALTANOSwipeSelector>("Selector", canvas, true);
+		// Swappers: A and D step both; the swipe selector also follows a drag on its container. Add gives
+		// the first one more board.
+		ZALTANOHorizontalSwapper swapper = Swapper<ZALTANOHorizontalSwapper>("Swapper", canvas, false);
+		Swapper<ZALTANOSwipeSelector>("Selector", canvas, true).onSwipe += i => Debug.Log("swipe: " + i);
+		Button("Add", buttons, () => { swapper.AddObject("board-green", Blank("board-green")); swapper.PlaceImages(); });
 
-		// Coins fly from the wallet's coin to the bank, moving the count from one text to the other.
+		// Coins fly from the wallet's coin to the bank, moving the count from one text to the other: 8 steps
+		// asked of a pool of 3, so 3 coins carry 34, 33 and 33.
 		RectTransform coins = Rect("Coins", canvas, 600f, 100f);
 		RectTransform coin = Picture("coin", coins, 40f, 40f).rectTransform;
 		coin.anchoredPosition = new Vector2(-250f, 0f);
@@ -118,10 +126,10 @@ public static class UIKitScene
 		zcoins.emitTarget = bank;
 		zcoins.emitFromText = Label("Wallet", coins, "100");
 		zcoins.emitToText = bank.GetComponent<Text>();
-		zcoins.poolSize = 5;
+		zcoins.poolSize = 3;
 		zcoins.emissionSpeed = 6f;
 		zcoins.rateVariation = 0.1f;
-		Button("Collect", buttons, () => zcoins.StartEmission(5, 100, 0));
+		Button("Collect", buttons, () => zcoins.StartEmission(8, 100, 0));
 	}
 
 	static void DialogParts(Transform dialog)
@@ -170,7 +178,7 @@ public static class UIKitScene
 		Load(image);
 	}
 
-	static void Swapper<T>(string name, Transform canvas, bool raycaster) where T : ZALTANOHorizontalSwapper
+	static T Swapper<T>(string name, Transform canvas, bool raycaster) where T : ZALTANOHorizontalSwapper
 	{
 		RectTransform root = Rect(name, canvas, 200f, 100f);
 		RectTransform container = Rect("container", Rect("mask", root, 200f, 100f), 200f, 100f);
@@ -181,6 +189,7 @@ public static class UIKitScene
 		foreach (string board in new[] { "board-red", "board-blue", "board-gold" })
 			boards.Add(new ZALTANOHorizontalSwapper.SwapObject(board, Blank(board)));
 		Set(swapper, "_objects", boards);
-		swapper.onObjectSwap += i => Debug.Log(name + ": " + swapper.objects[i].name);
+		swapper.onObjectSwap += i => Debug.Log(name + ": " + swapper.selectedObject);
+		return swapper;
 	}
 }

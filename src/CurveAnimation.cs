@@ -19,6 +19,7 @@ public class CurveAnimation : MonoBehaviour
     public void StartAnimation(System.Action<float> onAnimationPlay)
     {
         this.onAnimationPlay = onAnimationPlay;
+        onAnimationDidFinish = null;
         animating = true;
         t = 0;
     }

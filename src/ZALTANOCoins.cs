@@ -68,7 +68,7 @@ public class ZALTANOCoins : ZALTANO.ZALTANOElement
     private Coin[] coinPool;
     private int currentCoinIndex;
 
-    private int from, to, step;
+    private int from, to, step, rest, reached;
 
     public override void Init()
     {
@@ -98,14 +98,14 @@ public class ZALTANOCoins : ZALTANO.ZALTANOElement
         {
             yield return new WaitForSecondsRealtime(emissionRate + Random.Range(0, rateVariation));
             coinPool[currentCoinIndex++].Emit();
-            from -= step;
+            from -= i < rest ? step + 1 : step;
             emitFromText.text = from.ToString();
         }
     }
 
     private void OnCoinReached()
     {
-        to += step;
+        to += reached++ < rest ? step + 1 : step;
         emitToText.text = to.ToString();
     }
 
@@ -130,10 +130,12 @@ public class ZALTANOCoins : ZALTANO.ZALTANOElement
         emitToText.text = to.ToString();
         this.from = from;
         this.to = to;
+        reached = 0;
+
+        steps = Mathf.Clamp(steps, 1, poolSize);
 
         step = (to + from - to) / steps;
-
-        steps = Mathf.Clamp(steps, 0, poolSize);
+        rest = from % steps;
 
         StartCoroutine(Emission(steps));
     }

@@ -7,16 +7,25 @@ public class ExampleTests
     {
         using (Session s = new Session(scene: "UIKit"))
         {
-            s.Type("wait 0.5\ntap Info\ntap okay_button\nwait 1\ntap Quit\nkey Escape\nwait 1\ntap Name\nwait 0.6\ntap Canvas/NameDialog/okay_button");
+            s.Do("wait 0.1");
+            Assert.DoesNotContain("Canvas/Dialog/", s.Screen()); // Hide(false) at its start plays no curve
+            s.Type("wait 0.4\ntap Info\ntap okay_button\nwait 1\ntap Quit\nkey Escape\nwait 1\ntap Name");
+            Assert.True((bool)s.Get("ZALTANO.ZALTANOInputDialog", "isOn"));
+            s.Type("wait 0.6\ntap Canvas/NameDialog/okay_button");
             Assert.Contains("log: info: okay", s.Output);
             Assert.Contains("log: quit: cancel", s.Output);
             Assert.Contains("log: name: Rider", s.Output);
 
-            s.Type("tap List\nwait 0.5\ntap Load\nwait 1.5\ntap hard\ntap More\nkey Space\nwait 0.5\nkey D\ntap Collect\nwait 2.5");
-            foreach (string line in new[] { "stages: sprites", "stages: ready", "bar: loaded", "radio: 2", "Swapper: board-blue", "Selector: board-blue" })
+            s.Type("tap List\nwait 0.5\ntap Canvas/Buttons/List\nwait 0.5\ntap Load\nwait 1.5\ntap hard\ntap More\ntap Mute\nwait 0.5\nkey Space\nwait 0.5\nkey D");
+            s.Type("click 400 640\ndown Canvas/Selector/mask/container\nclick 250 640\nup Canvas/Selector/mask/container\ntap Add\ntap Collect\nwait 2.5");
+            foreach (string line in new[] { "stages: sprites", "stages: ready", "bar: loaded", "radio: 2", "Swapper: board-blue", "Selector: board-blue", "swipe: 2" })
                 Assert.Contains("log: " + line, s.Output);
             string screen = s.Screen();
             Assert.Contains("List/mask/content/item(Clone)/label: Item 3", screen);
+            Assert.Contains("List/mask/content/item(Clone)/label: Item 4", screen);
+            Assert.Equal(2, screen.Split("label: Item 1\n").Length);
+            Assert.DoesNotContain("Canvas/Bar/", screen);
+            Assert.Contains("Swapper/mask/container/template(Clone) [image board-green]", screen);
             Assert.Contains("Status/status_text: 99 %", screen);
             Assert.Contains("Radio/radios/hard [image on]", screen);
             Assert.Contains("Radio/radios/easy [image off]", screen);

@@ -130,13 +130,14 @@ namespace ZALTANO
             hidden = false;
             gameObject.SetActive(true);
 
-            if (animationCurve != null)
+            if (animate && animationCurve != null)
             {
                 animationCurve.StartAnimation(OnAnimate, OnAnimationDidFinish);
             }
 
             else
             {
+                OnAnimate(1f);
                 OnAnimationDidFinish();
             }
         }
@@ -232,7 +233,7 @@ namespace ZALTANO
         {
             ClearLiteners();
             hidden = true;
-            if (animationCurve != null)
+            if (animate && animationCurve != null)
             {
                 animationCurve.StartAnimation(OnAnimate, OnAnimationDidFinish);
             }

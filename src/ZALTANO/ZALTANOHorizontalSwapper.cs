@@ -64,7 +64,7 @@ namespace ZALTANO
         {
             get
             {
-                return _objects[selectedIndex];
+                return _objects[selectedIndex].obj;
             }
         }
         public List<SwapObject> objects
@@ -164,6 +164,11 @@ namespace ZALTANO
             SwapObject o = new SwapObject(obj, icon);
             o.rect = rect;
             _objects.Add(o);
+            if (indexes != null)
+            {
+                Array.Resize(ref indexes, _objects.Count);
+                indexes[_objects.Count - 1] = _objects.Count - 1;
+            }
         }
 
         public override void Init()
@@ -197,6 +202,7 @@ namespace ZALTANO
                 {
                     pristine = true;
                     sO.rect = GameObject.Instantiate(rectPrefab);
+                    sO.rect.gameObject.SetActive(true);
                     //Update its sprite
                     Image image = sO.rect.GetComponent<Image>();
                     if (image) image.sprite = sO.icon;

@@ -130,7 +130,7 @@ namespace ZALTANO
             ShowBoth();
             rectTransform.anchoredPosition = Vector3.zero;
             textMessage.text = text;
-            base.Show(true);
+            Show(true);
         }
 
         /// <summary>
@@ -142,7 +142,7 @@ namespace ZALTANO
             ShowBoth();
             rectTransform.anchoredPosition = Vector3.zero;
             textMessage.text = text;
-            base.Show(true);
+            Show(true);
         }
         #endregion
 

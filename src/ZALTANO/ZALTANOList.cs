@@ -32,10 +32,12 @@ namespace ZALTANO
             container.sizeDelta = new Vector2(container.sizeDelta.x, h * count);
 
             float xPos = itemPrefab.rectTransform.anchoredPosition.x;
+            if (items != null) foreach (ZALTANOElement item in items) Destroy(item.gameObject);
             items = new List<ZALTANOElement>(count);
             for (int i = 0; i < count; i++)
             {
                 ZALTANOElement instance = Instantiate(itemPrefab);
+                instance.gameObject.SetActive(true);
                 instance.Init();
                 RectTransform r = instance.rectTransform;
                 r.SetParent(container);

@@ -89,7 +89,7 @@ namespace ZALTANO
         /// </summary>
         public void SetProgressImmediate(float progress)
         {
-            _targetProgress = progress;
+            _targetProgress = progress / total;
             _currentProgress = progress;
             progressBarImage.fillAmount = currentProgressNormalized;
             loaded = false;
@@ -131,15 +131,14 @@ namespace ZALTANO
                 }
 
                 loaded = true;
-
-                if (hideOnLoad)
+            }
+            if (loaded && hideOnLoad && !hidden)
+            {
+                t += Time.unscaledDeltaTime;
+                if (t >= 0.5f)
                 {
-                    t += Time.unscaledDeltaTime;
-                    if (t >= 0.5f)
-                    {
-                        Hide();
-                        t = 0;
-                    }
+                    Hide();
+                    t = 0;
                 }
             }
         }

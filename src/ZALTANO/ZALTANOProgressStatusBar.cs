@@ -116,6 +116,7 @@ namespace ZALTANO
             base.reset();
             statusText.text = string.Empty;
             percentage = -1;
+            foreach (LoadPoint point in loadPoints) point.loaded = false;
         }
 
         /// <summary>

@@ -65,7 +65,7 @@ namespace ZALTANO
         protected override void Update()
         {
             base.Update();
-            if (Input.GetKeyDown(KeyCode.Space))
+            if (Application.isEditor && Input.GetKeyDown(KeyCode.Space))
             {
                 currentStateIndex++;
                 if (currentStateIndex == states.Count)
@@ -141,8 +141,7 @@ namespace ZALTANO
             }
             else
             {
-                var state = states[index];
-                image.sprite = state.icon;
+                SetState(index, false);
             }
         }
 

@@ -71,6 +71,7 @@ namespace ZALTANO
                 prevIndex = currentIndex;
                 reachedPosition = true;
                 Swap(currentIndex);
+                if (onSwipe != null) onSwipe(currentIndex);
             }
         }
 
@@ -93,7 +94,7 @@ namespace ZALTANO
             }
             else
             {
-                if (Mathf.Abs(delta.x) > swipePositionThreshold)
+                if (Mathf.Abs(delta.x) > windowSize.x / swipePositionThreshold)
                 {
                     int swipeDir = (int)(delta.x / (imageSize.x / 2));
 
