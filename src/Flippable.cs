@@ -90,8 +90,8 @@ public class Flippable : MonoBehaviour
 			{
 				hinge.limits = new JointAngleLimits2D
 				{ 
-					min = hinge.limits.min * -1, 
-					max = hinge.limits.max * -1
+					min = hinge.limits.max * -1, 
+					max = hinge.limits.min * -1
 				};
 			}
 		}

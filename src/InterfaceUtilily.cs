@@ -318,21 +318,21 @@ public class InterfaceUtilily : MonoBehaviour {
         if (array.Length == 0)
             return null;
         if (array.Length < 2) {
-            return array[0];
+            return isMatchesFilter.Invoke(array[0]) ? array[0] : null;
         }
         var values = new List<T>(array);
         var filtered = values.FindAll(i => isMatchesFilter.Invoke(i));
-        return filtered[UnityEngine.Random.Range(0, filtered.Count)];
+        return filtered.Count > 0 ? filtered[UnityEngine.Random.Range(0, filtered.Count)] : null;
     }
 
     public static T RandomItem<T>(List<T> array, FilterHandler<T> isMatchesFilter) where T : Component {
         if (array.Count == 0)
             return null;
         if (array.Count < 2) {
-            return array[0];
+            return isMatchesFilter.Invoke(array[0]) ? array[0] : null;
         }
         var filtered = array.FindAll(i => isMatchesFilter.Invoke(i));
-        return filtered[UnityEngine.Random.Range(0, filtered.Count)];
+        return filtered.Count > 0 ? filtered[UnityEngine.Random.Range(0, filtered.Count)] : null;
     }
 
     public static float CathetusLenght(float hypotenuse, float cathetus) {
@@ -375,11 +375,11 @@ public class InterfaceUtilily : MonoBehaviour {
     }
 
     public static bool Chance(int percent) {
-        return UnityEngine.Random.Range(0, 100) <= percent;
+        return UnityEngine.Random.Range(0, 100) < percent;
     }
 
     public static bool Chance(float percent) {
-        return UnityEngine.Random.Range(0, 100) <= percent;
+        return UnityEngine.Random.Range(0, 100) < percent;
     }
 
     public static void MovePlaneZ(float depth) {
@@ -465,8 +465,8 @@ public class InterfaceUtilily : MonoBehaviour {
     }
 
     public static Vector3 Offset(Vector3 targetPosition, Vector3 offset) {
-        targetPosition.x += (targetPosition.x - offset.x);
-        targetPosition.y += (targetPosition.y - offset.y);
+        targetPosition.x += offset.x;
+        targetPosition.y += offset.y;
         return targetPosition;
     }
 
@@ -512,12 +512,14 @@ public class InterfaceUtilily : MonoBehaviour {
     }
 
     public static T OverlapFirstPoint<T>(Vector3 pos) {
-        var target = Physics2D.OverlapPoint(pos).GetComponent<T>();
+        Collider2D c = Physics2D.OverlapPoint(pos);
+        var target = c != null ? c.GetComponent<T>() : default(T);
         return target != null ? target : default(T);
     }
 
     public static T OverlapFirstPoint<T>() {
-        var target = Physics2D.OverlapPoint(GetMouse()).GetComponent<T>();
+        Collider2D c = Physics2D.OverlapPoint(GetMouse());
+        var target = c != null ? c.GetComponent<T>() : default(T);
         return target != null ? target : default(T);
     }
 

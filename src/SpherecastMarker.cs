@@ -10,7 +10,7 @@ public class SpherecastMarker : Marker
     {
         get
         {
-            return useColliderBounds ? radiusOffset + (_collider.bounds.extents.magnitude + radiusOffset) : _radius + radiusOffset;
+            return useColliderBounds ? _collider.bounds.extents.magnitude + radiusOffset : _radius + radiusOffset;
         }
     }
 

@@ -22,7 +22,7 @@ public class Thrower : MonoBehaviour {
                 clone.gameObject.SetActive(true);
 
                 // Add velocity to the bullet
-                clone.AddForce(transform.TransformDirection(ray.direction) * force);
+                clone.AddForce(ray.direction * force);
             }
         }
         else if (Input.GetMouseButtonDown(0))

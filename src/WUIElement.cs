@@ -10,6 +10,7 @@ public class WUIElement : MonoBehaviour  {
 	public GameEvent onPointerStay{get;private set;}
 
 	private bool _isTouching;
+	public bool isTouching{get{return _isTouching;}}
 
 	public void Init()
 	{
@@ -77,7 +78,7 @@ public class WUIElement : MonoBehaviour  {
 		float halfHeight = (sprite.rect.height/sprite.pixelsPerUnit)/2F;
 
 		halfWidth *= Mathf.Abs(transform.localScale.x);
-		halfHeight *= Mathf.Abs(transform.localScale.x);
+		halfHeight *= Mathf.Abs(transform.localScale.y);
 
 		Vector2 _screenSize = Camera.main.GetSize() / 2f;
 

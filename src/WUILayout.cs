@@ -55,8 +55,11 @@ public class WUILayout : MonoBehaviour {
 		}
 		if(Input.GetMouseButtonUp(0))
 		{
-			Vector3 point = cam.ScreenToWorldPoint(Input.mousePosition);
-			CheckOverlap(point, TouchPhase.Ended);
+			// a press ends wherever the button is released, on its element or off it
+			for(int i = 0 ; i < elements.Count; ++i)
+			{
+				if(elements[i].isTouching) elements[i].RaiseTouchEvent(TouchPhase.Ended);
+			}
 		}
 
 		int count = Input.touchCount;

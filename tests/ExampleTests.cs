@@ -52,10 +52,13 @@ public class ExampleTests
             Assert.Contains("log: Floor smudges: 2", s.Type("touch begin 80 120\nwait 1\ntouch end 80 120"));
             Assert.Contains("rotation=(30.0, 45.0, 258.3)", s.Do("inspect shit"));
             Assert.Contains("log: swipe: Right", s.Type("touch begin 200 900\ntouch move 500 900\ntouch end 500 900"));
-            Assert.Contains("log: flipped: hinge anchor (-0.3, 0.5)", s.Do("key F"));
+            Assert.Contains("log: flipped: hinge anchor (-0.3, 0.5), limits -45..30", s.Do("key F"));
             string sprayed = s.Type("key P\nhold Mouse0 0.1");
             Assert.Contains("particle: Sprayer x1", sprayed);
             Assert.Contains("Floor smudges: 3", sprayed);
+            // Released off the arrow, the press ends all the same: the target stops turning.
+            s.Type("touch begin 80 120\nwait 0.5\ntouch end 400 600\nwait 1");
+            Assert.Contains("rotation=(30.0, 45.0, 206.7)", s.Do("inspect shit"));
 
             string road = s.Do("hold UpArrow 3");
             Assert.Contains("log: road ends at z=107", road);
