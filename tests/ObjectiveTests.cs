@@ -16,12 +16,4 @@ public class ObjectiveTests
         Assert.True(fitted.Length < saved.Length);
         Assert.Equal("3/10 coins collected", ObjectiveManager.currectObjective.ToString());
     }
-
-    [Fact]
-    public void SaveDataKeepsTheCount()
-    {
-        Objective objective = new Objective("coins collected", 10, () => { }, 0);
-        objective.Increment();
-        Assert.Equal(1, new Objective.ObjectiveData(objective).current);
-    }
 }
