@@ -539,9 +539,9 @@ public sealed class GameOverScreen : ZALTANOPanel {
     var percent = Game.Environment.percentsToNextWorld;
     var currentTheme = Game.Environment.proceduralGround.currentTheme;
     var record = Game.SaveData.worldRecords[currentTheme];
-    if (record < (float)percent) {
+    if (record < percent) {
       StartCoroutine(FlickerNewRecord());
-      Game.SaveData.worldRecords[currentTheme] = (int)percent;
+      Game.SaveData.worldRecords[currentTheme] = percent;
     }
 
     if (percent <= 0) {
@@ -550,7 +550,7 @@ public sealed class GameOverScreen : ZALTANOPanel {
       percent = 99;
     }
 
-    EventManager.onWorldCompletePercentage.RaiseEvent(Game.Environment.proceduralGround.GetCurrentTheme().name, (int)percent);
+    EventManager.onWorldCompletePercentage.RaiseEvent(Game.Environment.proceduralGround.GetCurrentTheme().name, percent);
 
     if (Game.Environment.proceduralGround.GetCurrentTheme().scoreNeededToNextWorld > 0) {
       

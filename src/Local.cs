@@ -240,7 +240,7 @@ public class Local : MonoBehaviour {
         // example from it to en.
         if ((int)currentLang < langs.Length - 1)
             currentLang = (Language)(((int)currentLang) + 1);
-        else currentLang = (Language)(int)langs.GetValue(0);
+        else currentLang = (Language)langs.GetValue(0);
 
 
         LocalizeAll();

@@ -35,7 +35,7 @@ public class PrizeMachine : MonoBehaviour
 
 		for (int i = 0; i < Game.DB.charachters.Count; i++)
 		{
-			var c = (GameObject)Instantiate(Game.DB.charachters[i].Preview);
+			var c = Instantiate(Game.DB.charachters[i].Preview);
 			c.SetActive(false);
 			// Named by ProductID so StartPopping can find it by name; if no preview matches, Find
 			// returns null and SetActive throws.
