@@ -63,8 +63,7 @@ public sealed class GameOverScreen : ZALTANOPanel {
 
       if(popAnimTime <= 1f){
       float curveClamp = popAnimCurve.Evaluate(popAnimTime);
-      Vector3 v3 = new Vector3(curveClamp, curveClamp, curveClamp);
-      buttonRect.localScale = v3;
+      buttonRect.localScale = new Vector3(curveClamp, curveClamp, curveClamp);
       popAnimTime += Time.deltaTime * 2f;
       }else{
       popAnimTime = 0f;
