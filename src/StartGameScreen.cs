@@ -108,12 +108,12 @@ public sealed class StartGameScreen : ZALTANOPanel {
 
         if (m_timer != m_targetTime) {
             m_timer = Mathf.MoveTowards(m_timer, m_targetTime, Time.deltaTime * 5);
-            var scale = handScaleCurve.Evaluate(m_timer);
-            var scale2 = handScaleCurve.Evaluate(1f - m_timer);
-            arrowLeft.rectTransform.localScale = new Vector3(-scale, scale, scale);
-            arrowRight.rectTransform.localScale = new Vector3(scale2, scale2, scale2);
-            arrowLeft.color = arrowLeft.color.SetAlpha(scale);
-            arrowRight.color = arrowRight.color.SetAlpha(scale2);
+            var leftScale = handScaleCurve.Evaluate(m_timer);
+            var rightScale = handScaleCurve.Evaluate(1f - m_timer);
+            arrowLeft.rectTransform.localScale = new Vector3(-leftScale, leftScale, leftScale);
+            arrowRight.rectTransform.localScale = new Vector3(rightScale, rightScale, rightScale);
+            arrowLeft.color = arrowLeft.color.SetAlpha(leftScale);
+            arrowRight.color = arrowRight.color.SetAlpha(rightScale);
 
         } else {
             if (m_targetTime == 0f)
