@@ -101,17 +101,17 @@ public class RetryScreen : ZALTANOPanel {
         Hide();
         // These values are read before the game-over event and written back once the new run has
         // loaded, so the revived run keeps them.
-        int pos = Game.Environment.scoreCounter;
-        int point = Game.score;
+        int scoreCounter = Game.Environment.scoreCounter;
+        int score = Game.score;
         int coins = Game.Environment.coinCounter;
         EventManager.onGameOver.RaiseEvent();
         Game.UI.SetReloadingBar(0);
         Game.Player.SetLifeCount(2);
         Game.StartLoadingRun(()=>{
-            Game.score = point;
+            Game.score = score;
             Game.Environment.coinCounter = coins;
             Game.UI.SetCoinCount(coins, Game.Environment.superPowerCoinAmount);
-            Game.Environment.scoreCounter = pos;
+            Game.Environment.scoreCounter = scoreCounter;
         });
     }
 
