@@ -134,8 +134,8 @@ public class VoxelSelector : MonoBehaviour {
 		if( Input.GetMouseButton(0) && dragging)
 		{
 			float oldPosX = posX;
-			Vector3 draggedMouseDelta = root.InverseTransformPoint(cam.ScreenToWorldPoint(Input.mousePosition));
-			dragDelta = pressedMouse.x - draggedMouseDelta.x;
+			Vector3 draggedMouse = root.InverseTransformPoint(cam.ScreenToWorldPoint(Input.mousePosition));
+			dragDelta = pressedMouse.x - draggedMouse.x;
 			posX = pressedX - dragDelta;
 			dragVelocity = posX - oldPosX;
 
