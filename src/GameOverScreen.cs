@@ -335,7 +335,7 @@ public sealed class GameOverScreen : ZALTANOPanel {
       yield return new WaitForSeconds(2f);
 
       //then go back!
-      if (Game.coins >= 200)
+      if (Game.coins >= Game.PRIZE_COST)
       {
           StartAnimation(0f);
       }
