@@ -910,23 +910,23 @@ public class EnvironmentManager : MonoBehaviour {
 	public Vector3 GetRandomPointFromPlayer(float max) {
 		Vector3 playerPos = Game.Player.cachedTransform.position;
 		Vector3 point = playerPos + ColliderUtility.RandomDirection(UnityEngine.Random.Range(_camSize.y, _camSize.y));
-		Vector3 cloestPoint = _camBox.bounds.ClosestPoint(point);
-		cloestPoint.y = playerPos.y;
-		Vector3 penis = camTransform.InverseTransformPoint(cloestPoint);
-		Vector3 limits = new Vector3(Mathf.Clamp(penis.x, -bounds.x - max, bounds.x + max), Mathf.Clamp(penis.y, -bounds.y - max, bounds.y + max), penis.z);
-		Vector3 trasnfomred = camTransform.TransformPoint(limits);
-		trasnfomred.y = playerPos.y;
-		return trasnfomred;
+		Vector3 closestPoint = _camBox.bounds.ClosestPoint(point);
+		closestPoint.y = playerPos.y;
+		Vector3 localPoint = camTransform.InverseTransformPoint(closestPoint);
+		Vector3 limits = new Vector3(Mathf.Clamp(localPoint.x, -bounds.x - max, bounds.x + max), Mathf.Clamp(localPoint.y, -bounds.y - max, bounds.y + max), localPoint.z);
+		Vector3 worldPoint = camTransform.TransformPoint(limits);
+		worldPoint.y = playerPos.y;
+		return worldPoint;
 	}
 	public Vector3 GetRocketPoint(float max) {
 		Vector3 playerPos = Game.Player.cachedTransform.position;
 		Vector3 dir = ColliderUtility.RandomDirection(1);
 		Vector3 point = playerPos + dir * _camSize.y;
-		Vector3 cloestPoint = _camBox.bounds.ClosestPoint(point);
-		cloestPoint = point;
-		cloestPoint.y = playerPos.y;
-		Vector3 localPenis = camTransform.InverseTransformPoint(cloestPoint);
-		Vector3 limits = new Vector3(Mathf.Clamp(localPenis.x, -bounds.x, bounds.x), Mathf.Clamp(localPenis.y, -bounds.y, bounds.y), localPenis.z);
+		Vector3 closestPoint = _camBox.bounds.ClosestPoint(point);
+		closestPoint = point;
+		closestPoint.y = playerPos.y;
+		Vector3 localPoint = camTransform.InverseTransformPoint(closestPoint);
+		Vector3 limits = new Vector3(Mathf.Clamp(localPoint.x, -bounds.x, bounds.x), Mathf.Clamp(localPoint.y, -bounds.y, bounds.y), localPoint.z);
 		limits += dir * max;
 		Vector3 newWorldPos = camTransform.TransformPoint(limits);
 		newWorldPos.y = playerPos.y;
@@ -937,10 +937,10 @@ public class EnvironmentManager : MonoBehaviour {
 		Vector3 playerPos = Game.Player.cachedTransform.position;
 		Vector3 dir = Game.Player.cachedTransform.forward;
 		Vector3 point = playerPos + dir * _camSize.y;
-		Vector3 cloestPoint = _camBox.bounds.ClosestPoint(point);
-		cloestPoint.y = playerPos.y;
-		Vector3 localPenis = camTransform.InverseTransformPoint(cloestPoint);
-		Vector3 limits = new Vector3(Mathf.Clamp(localPenis.x, -bounds.x, bounds.x), Mathf.Clamp(localPenis.y, -bounds.y, bounds.y), localPenis.z);
+		Vector3 closestPoint = _camBox.bounds.ClosestPoint(point);
+		closestPoint.y = playerPos.y;
+		Vector3 localPoint = camTransform.InverseTransformPoint(closestPoint);
+		Vector3 limits = new Vector3(Mathf.Clamp(localPoint.x, -bounds.x, bounds.x), Mathf.Clamp(localPoint.y, -bounds.y, bounds.y), localPoint.z);
 		limits += dir * max;
 		Vector3 newWorldPos = camTransform.TransformPoint(limits);
 		newWorldPos.y = playerPos.y;
@@ -952,8 +952,7 @@ public class EnvironmentManager : MonoBehaviour {
 		Vector3 dir = UnityEngine.Random.value < 0.5f ? Game.Player.cachedTransform.forward : ColliderUtility.RandomDirection(1);
 		Vector3 point = playerPos + dir * _camSize.y;
 		point.y = playerPos.y;
-		Vector3 localPenis = camTransform.InverseTransformPoint(point);
-		return localPenis;
+		return camTransform.InverseTransformPoint(point);
 	}
 
 	public Vector3 ToWorld(Vector3 local) {
