@@ -491,9 +491,9 @@ public class EnvironmentManager : MonoBehaviour {
 			} else {
 				shieldHalo.rotation = shieldRot;
 			}
-			float pl = playerPos.sqrMagnitude;
+			float sqrDistFromOrigin = playerPos.sqrMagnitude;
 			coinSpot = GetCoinSpot();
-			isInsideEmptyArea = pl < 5000;
+			isInsideEmptyArea = sqrDistFromOrigin < 5000;
 
 			if(isInsideEmptyArea && !isPowerUpEnabled) {//player inside empty area logic
 				isnsideEmptyAreaTimer += Time.deltaTime;

@@ -739,7 +739,7 @@ public class Game : MonoBehaviour {
         {
             if(c.halloweenPack)
             {
-                List<Character> temp = DB.charachters.FindAll(char0 => char0.halloween);
+                List<Character> temp = DB.charachters.FindAll(character => character.halloween);
                 Character tempChar = temp.Random();
 
                 while (tempChar == m_currentRandChar)

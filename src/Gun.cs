@@ -58,9 +58,9 @@ public class Gun : MonoBehaviour
         projectile.gameObject.SetActive(false);
     }
 
-    public void SetTransparent(bool trasn) 
+    public void SetTransparent(bool transparent) 
     {
-        _rend.enabled = !trasn;
+        _rend.enabled = !transparent;
     }
 
     public void reset() 

@@ -207,12 +207,12 @@ public class Launcher : Obstacle {
             shootDelayTimer.Reset();
         }  
 
-        public void Init(float rate, float shootDelay, Action<Barrel> onSoot) {
+        public void Init(float rate, float shootDelay, Action<Barrel> onShoot) {
             timers = new Timer[indicators.Length + 1];
 
             root = indicators[0].transform.parent.gameObject;
 
-            this.onShoot = onSoot;
+            this.onShoot = onShoot;
 
             for (int i = 0; i < timers.Length; i++) {
                 timers[i] = new Timer(rate ,false);

@@ -713,10 +713,10 @@ public class Player : MonoBehaviour
             if (x != 0)
                 _cachedTransform.Rotate(new Vector3(0, x * Time.deltaTime * radius));
 
-            var par = _meshTransform.localEulerAngles;
+            var meshEuler = _meshTransform.localEulerAngles;
 
-            par.x = Mathf.LerpAngle(_meshTransform.localEulerAngles.x, InterfaceUtilily.Remap(x, -1, 1, -maxTilt, maxTilt), Time.deltaTime * 5);
-            _meshTransform.localEulerAngles = par;
+            meshEuler.x = Mathf.LerpAngle(_meshTransform.localEulerAngles.x, InterfaceUtilily.Remap(x, -1, 1, -maxTilt, maxTilt), Time.deltaTime * 5);
+            _meshTransform.localEulerAngles = meshEuler;
 
             if (x != 0 && !Game.Environment.isPowerUpEnabled)
             {

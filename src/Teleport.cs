@@ -60,7 +60,7 @@ public class Teleport : Obstacle {
         m_isTeleporting = false;
     }
 
-    private float a;
+    private float arrowPhase;
 
 
     private float yArrowPosMin;
@@ -68,12 +68,12 @@ public class Teleport : Obstacle {
     private void Update() {
         if (Game.Player.isRiding && Game.Environment.isReadyToTeleport) {
 
-            a += Time.deltaTime * 10f;
-            if (a > 360)
-                a = 0f;
+            arrowPhase += Time.deltaTime * 10f;
+            if (arrowPhase > 360)
+                arrowPhase = 0f;
 
             var p = arrow.localPosition;
-            p.y = yArrowPosMin + Mathf.Sin(a);
+            p.y = yArrowPosMin + Mathf.Sin(arrowPhase);
             arrow.localPosition = p;
 
             var plPos = cachedTransform.position;

@@ -197,8 +197,8 @@ public class Tile : MonoBehaviour {
         var size = 4;
         _grid = new Cell[size * size];
 
-        var size2 = GetComponent<MeshFilter>().sharedMesh.bounds.extents.x;
-        var step = size2 * 2 / (size);
+        var halfSize = GetComponent<MeshFilter>().sharedMesh.bounds.extents.x;
+        var step = halfSize * 2 / (size);
 
         int index = 0;
 
@@ -208,7 +208,7 @@ public class Tile : MonoBehaviour {
         {
             for (int y = 0; y < size; y++)
             {
-                _grid[index] = new Cell(new Vector3(x * step - size2 + step / 2, 0, y * step - size2 + step / 2), step);
+                _grid[index] = new Cell(new Vector3(x * step - halfSize + step / 2, 0, y * step - halfSize + step / 2), step);
                 index++;
             }
         }
@@ -224,10 +224,10 @@ public class Tile : MonoBehaviour {
 
         layout = Random.Range(0, group.layouts.Count);
 
-        var layoutIndex = group.layouts[layout];
-        for (int i = 0; i < layoutIndex.objects.Length; i++)
+        var chosenLayout = group.layouts[layout];
+        for (int i = 0; i < chosenLayout.objects.Length; i++)
         {
-            ProceduralGround.Layout.LayoutObject data = layoutIndex.objects[i];
+            ProceduralGround.Layout.LayoutObject data = chosenLayout.objects[i];
 
             Obstacle g = group.pool[i];
 
