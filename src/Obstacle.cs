@@ -28,7 +28,7 @@ public class Obstacle : MonoBehaviour {
 
     public Destructible chest { get; private set; }
 
-    public Coin _coin { get; private set; }
+    public Coin coin { get; private set; }
 
     public Launcher launcher { get; private set; }
 
@@ -52,7 +52,7 @@ public class Obstacle : MonoBehaviour {
         _collider = GetComponentInChildren<Collider>();
         chest = this as Destructible;
         launcher = this as Launcher;
-        _coin = GetComponent<Coin>();
+        coin = GetComponent<Coin>();
     }
 
     /// <summary>
@@ -75,7 +75,7 @@ public class Obstacle : MonoBehaviour {
         gameObject.SetActive(!hide);
 
         if (launcher) launcher.isActive = !hide;
-        if (hide && _coin) _coin.isActive = false;
+        if (hide && coin) coin.isActive = false;
     }
 
     /// <summary>

@@ -273,7 +273,7 @@ public class ProceduralGround : MonoBehaviour {
             env.allObstacles.Add(obstacle);
             if (obstacle.chest) env.allChests.Add(obstacle);
             if (obstacle.launcher) env.launchers.Add(obstacle.launcher);
-            if (obstacle._coin) env.coinPool.Add(obstacle._coin);
+            if (obstacle.coin) env.coinPool.Add(obstacle.coin);
 
             Teleport teleport = obstacle as Teleport;
             if (teleport) teleport.theme = (theme + 1) % themes.Count;

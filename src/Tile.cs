@@ -233,8 +233,8 @@ public class Tile : MonoBehaviour {
 
             if (g.obstacleType == Obstacle.Type.Coin)
             {
-                g._coin.reset();
-                g._coin.isActive = true;
+                g.coin.reset();
+                g.coin.isActive = true;
 
             }
             else if (g.obstacleType == Obstacle.Type.Chest)
