@@ -58,7 +58,7 @@ public class EnvironmentManager : MonoBehaviour {
 
 	public void Init() {
 		for (int i = 0; i < 5; i++) {
-			Coin coin = GameObject.Instantiate(coinPrefab) as Coin;
+			Coin coin = GameObject.Instantiate(coinPrefab);
 			coin.gameObject.SetActive(false);
 			coinPool.Add(coin);
 		}
@@ -713,7 +713,7 @@ public class EnvironmentManager : MonoBehaviour {
 	private void OnSwipe(SwipeController.SwipeType swipe) {
 		if(hasPowerUp) {
 			if(swipe == SwipeController.SwipeType.Down) {
-				Debug.Log(string.Format("{0}", swipe));
+				Debug.Log(swipe);
 			}
 		}
 	}

@@ -378,7 +378,7 @@ public class Game : MonoBehaviour {
         }
         try
         {
-            Debug.Log(string.Format("{0}", "analytics initialized"));
+            Debug.Log("analytics initialized");
         }
         catch (Exception e)
         {

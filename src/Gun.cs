@@ -117,7 +117,7 @@ public class Gun : MonoBehaviour
 
             // The angle is (j / ammoCount) * arcAngle minus half the arc; with 10 bullets and 90°,
             // j=0 gives -45° and j=9 gives 36°, in 9° steps.
-            Vector3 newDir = Quaternion.AngleAxis(((float)j / (float)ammoCount) * arcAngle - arcAngle * 0.5f, Vector3.up) * dir;
+            Vector3 newDir = Quaternion.AngleAxis(((float)j / ammoCount) * arcAngle - arcAngle * 0.5f, Vector3.up) * dir;
             b.cachedTransform.LookAt(pos + newDir);
             b.body.isKinematic = false;
             b.body.AddForce(newDir * shotSpeed);

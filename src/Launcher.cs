@@ -66,7 +66,7 @@ public class Launcher : Obstacle {
             
             float c = bars.Length;
             for (int i = 0; i < c; i++) {
-                bars[i].enabled = (((float)i) / c) <= normalizedValue;
+                bars[i].enabled = (i / c) <= normalizedValue;
             }
         }
 

@@ -191,7 +191,7 @@ public class Rocket : EnvironmentObject {
         currentTorque = 0f;
         //add initial force
         _body.AddForce( cachedTransform.forward * engineForce * 0.05f );
-        Invoke( "SetLayer", Game.Environment.isPowerUpEnabled ? 0.5f : 0.5f );
+        Invoke( "SetLayer", 0.5f );
         body.angularDrag = defAngularDrag;
         additionalDrag = 0f;
         expired = false;
@@ -307,7 +307,7 @@ public class Rocket : EnvironmentObject {
             Vector3 pos = cachedTransform.position;
 
             // ease the drag back towards its base value
-            currentDrag = Mathf.Lerp( currentDrag, drag, Time.fixedDeltaTime * 3 ) + additionalDrag;;
+            currentDrag = Mathf.Lerp( currentDrag, drag, Time.fixedDeltaTime * 3 ) + additionalDrag;
 
             // While isLancherOnBreak is set, additionalDrag grows by 0.3 per second up to about
             // 0.6, and rockets that are off camera are reset.

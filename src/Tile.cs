@@ -90,7 +90,7 @@ public class Tile : MonoBehaviour {
             c = grid.Random();
 
             if (i > 100) {
-                Debug.Log(string.Format("{0}", name));
+                Debug.Log(name);
                 break;
             }
         }
@@ -109,7 +109,7 @@ public class Tile : MonoBehaviour {
             c = grid.Random();
 
             if (i > 100) {
-                Debug.Log(string.Format("{0}", name));
+                Debug.Log(name);
                 break;
             }
         }
@@ -131,7 +131,7 @@ public class Tile : MonoBehaviour {
 
             if (i > 100)
             {
-                Debug.Log(string.Format("{0}", name));
+                Debug.Log(name);
                 break;
             }
         }
@@ -152,7 +152,7 @@ public class Tile : MonoBehaviour {
             c = _grid.Random();
 
             if (i > 100) {
-                Debug.Log(string.Format("{0}", name));
+                Debug.Log(name);
                 break;
             }
         }
@@ -240,7 +240,7 @@ public class Tile : MonoBehaviour {
             else if (g.obstacleType == Obstacle.Type.Chest)
             {
                 g.chest.reset();
-                g.Hide(Game.score < 10 ? true : false);
+                g.Hide(Game.score < 10);
             }
             else if(g.obstacleType == Obstacle.Type.Launcher)
             {
