@@ -92,7 +92,7 @@ public class Coin : EnvironmentObject {
 				isActive = false;
 				OnPickUp();
 				isVisible = false;
-				cachedTransform.position = new Vector3(0,-1000,0);
+				cachedTransform.position = EnvironmentManager.hiddenPos;
 				cachedTransform.localScale = Vector3.one;
 				if(type == Type.Coin || type == Type.Heart){
 					cachedTransform.SetParent(null);

@@ -788,7 +788,7 @@ public class EnvironmentManager : MonoBehaviour {
 			Coin coin = coinPool[i];
 			coin.reset();
 			Vector3 pos = Game.Player.cachedTransform.position + Game.Player.cachedTransform.forward * (i + 5) * 2;
-			pos.y = 1;
+			pos.y = Coin.HEIGHT;
 			coin.Spawn(pos);
 			spawndedCoins++;
 
