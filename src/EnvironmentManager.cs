@@ -734,7 +734,7 @@ public class EnvironmentManager : MonoBehaviour {
 		Vector3 dir = Quaternion.AngleAxis(angle, Vector3.up) * Vector3.forward * UnityEngine.Random.Range(8, 12);
 		Vector3 pos = playerPos + dir;
 
-		float a = 1;
+		float reach = 1;
 
 		int hits = Physics.OverlapSphereNonAlloc(pos, 1, colliderCache, 8192);
 		int j = 0;
@@ -745,8 +745,8 @@ public class EnvironmentManager : MonoBehaviour {
 				break;
 			}
 
-			a++;
-			pos = playerPos + dir * a;
+			reach++;
+			pos = playerPos + dir * reach;
 			hits = Physics.OverlapSphereNonAlloc(pos, 1, colliderCache, 8192);
 
 			yield return null;
@@ -761,7 +761,7 @@ public class EnvironmentManager : MonoBehaviour {
 		Vector3 playerPos = Game.Player.cachedTransform.position + playerForw * 20;
 		Vector3 newPos = playerPos + playerForw;
 
-		float a = 1;
+		float reach = 1;
 
 		int hits = Physics.OverlapSphereNonAlloc(newPos, 3, colliderCache, 8192);
 		int j = 0;
@@ -773,8 +773,8 @@ public class EnvironmentManager : MonoBehaviour {
 				break;
 			}
 
-			a++;
-			newPos = playerPos + playerForw * a;
+			reach++;
+			newPos = playerPos + playerForw * reach;
 			hits = Physics.OverlapSphereNonAlloc(newPos, 3, colliderCache, 8192);
 		}
 

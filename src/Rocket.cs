@@ -199,16 +199,16 @@ public class Rocket : EnvironmentObject {
 
         // When currentTheme is 6, the cane replaces the default mesh. _meshTransform is pointed at
         // the visible one so that reset, Disable and DisableMesh act on it.
-        bool isTrafficLight = Game.Environment.proceduralGround.currentTheme == 6;
+        bool useCane = Game.Environment.proceduralGround.currentTheme == 6;
 
-        cane.SetActive(isTrafficLight);
-        defaultMesh.SetActive(!isTrafficLight);
+        cane.SetActive(useCane);
+        defaultMesh.SetActive(!useCane);
 
-        _meshTransform = isTrafficLight ? cane.transform : defaultMesh.transform;
+        _meshTransform = useCane ? cane.transform : defaultMesh.transform;
 
         _meshTransform.SetParent(cachedTransform);
 
-        if(isTrafficLight) {
+        if(useCane) {
             canePos.Restore();
         } else{
             defaultPos.Restore();
