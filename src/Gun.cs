@@ -67,7 +67,7 @@ public class Gun : MonoBehaviour
     {
         for (int i=0; i< pool.Length; i++) 
         {
-            // FlyToCam is not involved here; exploded = true marks the bullet as idle, and
+            // exploded = true marks the bullet as idle, and
             // FixedUpdate skips idle bullets in its overlap checks.
             pool[i].exploded = true;
             pool[i].cachedTransform.position = EnvironmentManager.hiddenPos;
