@@ -409,7 +409,7 @@ public class EnvironmentManager : MonoBehaviour {
 
 			if(searchingForTeleport) {
 				bool isVisible = false;
-				Vector3 po = Vector3.zero;
+				Vector3 nearestTeleport = Vector3.zero;
 				float sqLength = float.MaxValue;
 				for(int i = 0; i < allTeleports.Count; i++) {
 
@@ -419,7 +419,7 @@ public class EnvironmentManager : MonoBehaviour {
 						float sqDist = (tp.cachedTransform.position - playerPos).sqrMagnitude;
 						if(sqDist < sqLength) {
 							sqLength = sqDist;
-							po = tpPos;
+							nearestTeleport = tpPos;
 						}
 
 						if(Game.Camera.IsVisible(tp.bounds)) {
@@ -431,8 +431,8 @@ public class EnvironmentManager : MonoBehaviour {
 				teleportWarningIcon.Show(!isVisible);
 				if(isVisible) {
 					Game.Sound.PlayTeleport();
-				} else if(po != Vector3.zero) {
-					teleportWarningIcon.Follow(po);
+				} else if(nearestTeleport != Vector3.zero) {
+					teleportWarningIcon.Follow(nearestTeleport);
 					Game.Sound.PauseTeleport();
 				} else {
 					teleportWarningIcon.Show(false);

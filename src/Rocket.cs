@@ -335,12 +335,12 @@ public class Rocket : EnvironmentObject {
             // power-up. LerpAngle then covers fixedDeltaTime*currentTorque of the remaining gap;
             // for example, 0.02*5 gives 10% per step.
             currentTorque = !Game.Environment.isPowerUpEnabled ? Mathf.MoveTowards(currentTorque, torque, Time.deltaTime * 5 ) : 5;
-            float addEuler = Mathf.LerpAngle( cachedTransform.eulerAngles.y, _targetEuler, Time.fixedDeltaTime * currentTorque );
+            float newEuler = Mathf.LerpAngle( cachedTransform.eulerAngles.y, _targetEuler, Time.fixedDeltaTime * currentTorque );
             _direction = cachedTransform.TransformDirection( Vector3.forward );
 
             body.drag = currentDrag;
             _body.AddForce( _direction * engineForce * Time.fixedDeltaTime );
-            cachedTransform.rotation = Quaternion.Euler( new Vector3( 0, addEuler, 0 ) );
+            cachedTransform.rotation = Quaternion.Euler( new Vector3( 0, newEuler, 0 ) );
         }
     }
 

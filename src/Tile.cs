@@ -159,23 +159,23 @@ public class Tile : MonoBehaviour {
         c.occupied = true;
         o.parentCell = c;
         o.cachedTransform.position = GetCellPointAwayFromPlayer(c);
-        int a = 0;
+        int angle = 0;
         switch(Random.Range(0, 4))
         {
             case 0:
-                a = 45;
+                angle = 45;
                 break;
             case 1:
-                a = -45;
+                angle = -45;
                 break;
             case 2:
-                a = 135;
+                angle = 135;
                 break;
             case 3:
-                a = -135;
+                angle = -135;
                 break;
         }
-        o.cachedTransform.eulerAngles = new Vector3(0, a, 0);
+        o.cachedTransform.eulerAngles = new Vector3(0, angle, 0);
     }
 
     public void AttachObstacles(Obstacle[] obstacles, int count) {
