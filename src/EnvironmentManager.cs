@@ -58,7 +58,7 @@ public class EnvironmentManager : MonoBehaviour {
 
 	public void Init() {
 		for (int i = 0; i < 5; i++) {
-			Coin coin = GameObject.Instantiate(coinPrefab) as Coin;
+			Coin coin = GameObject.Instantiate(coinPrefab);
 			coin.gameObject.SetActive(false);
 			coinPool.Add(coin);
 		}
@@ -409,7 +409,7 @@ public class EnvironmentManager : MonoBehaviour {
 
 			if(searchingForTeleport) {
 				bool isVisible = false;
-				Vector3 po = Vector3.zero;
+				Vector3 nearestTeleport = Vector3.zero;
 				float sqLength = float.MaxValue;
 				for(int i = 0; i < allTeleports.Count; i++) {
 
@@ -419,7 +419,7 @@ public class EnvironmentManager : MonoBehaviour {
 						float sqDist = (tp.cachedTransform.position - playerPos).sqrMagnitude;
 						if(sqDist < sqLength) {
 							sqLength = sqDist;
-							po = tpPos;
+							nearestTeleport = tpPos;
 						}
 
 						if(Game.Camera.IsVisible(tp.bounds)) {
@@ -431,8 +431,8 @@ public class EnvironmentManager : MonoBehaviour {
 				teleportWarningIcon.Show(!isVisible);
 				if(isVisible) {
 					Game.Sound.PlayTeleport();
-				} else if(po != Vector3.zero) {
-					teleportWarningIcon.Follow(po);
+				} else if(nearestTeleport != Vector3.zero) {
+					teleportWarningIcon.Follow(nearestTeleport);
 					Game.Sound.PauseTeleport();
 				} else {
 					teleportWarningIcon.Show(false);
@@ -491,9 +491,9 @@ public class EnvironmentManager : MonoBehaviour {
 			} else {
 				shieldHalo.rotation = shieldRot;
 			}
-			float pl = playerPos.sqrMagnitude;
+			float sqrDistFromOrigin = playerPos.sqrMagnitude;
 			coinSpot = GetCoinSpot();
-			isInsideEmptyArea = pl < 5000;
+			isInsideEmptyArea = sqrDistFromOrigin < 5000;
 
 			if(isInsideEmptyArea && !isPowerUpEnabled) {//player inside empty area logic
 				isnsideEmptyAreaTimer += Time.deltaTime;
@@ -713,7 +713,7 @@ public class EnvironmentManager : MonoBehaviour {
 	private void OnSwipe(SwipeController.SwipeType swipe) {
 		if(hasPowerUp) {
 			if(swipe == SwipeController.SwipeType.Down) {
-				Debug.Log(string.Format("{0}", swipe));
+				Debug.Log(swipe);
 			}
 		}
 	}
@@ -734,7 +734,7 @@ public class EnvironmentManager : MonoBehaviour {
 		Vector3 dir = Quaternion.AngleAxis(angle, Vector3.up) * Vector3.forward * UnityEngine.Random.Range(8, 12);
 		Vector3 pos = playerPos + dir;
 
-		float a = 1;
+		float reach = 1;
 
 		int hits = Physics.OverlapSphereNonAlloc(pos, 1, colliderCache, 8192);
 		int j = 0;
@@ -745,8 +745,8 @@ public class EnvironmentManager : MonoBehaviour {
 				break;
 			}
 
-			a++;
-			pos = playerPos + dir * a;
+			reach++;
+			pos = playerPos + dir * reach;
 			hits = Physics.OverlapSphereNonAlloc(pos, 1, colliderCache, 8192);
 
 			yield return null;
@@ -761,7 +761,7 @@ public class EnvironmentManager : MonoBehaviour {
 		Vector3 playerPos = Game.Player.cachedTransform.position + playerForw * 20;
 		Vector3 newPos = playerPos + playerForw;
 
-		float a = 1;
+		float reach = 1;
 
 		int hits = Physics.OverlapSphereNonAlloc(newPos, 3, colliderCache, 8192);
 		int j = 0;
@@ -773,8 +773,8 @@ public class EnvironmentManager : MonoBehaviour {
 				break;
 			}
 
-			a++;
-			newPos = playerPos + playerForw * a;
+			reach++;
+			newPos = playerPos + playerForw * reach;
 			hits = Physics.OverlapSphereNonAlloc(newPos, 3, colliderCache, 8192);
 		}
 
@@ -788,7 +788,7 @@ public class EnvironmentManager : MonoBehaviour {
 			Coin coin = coinPool[i];
 			coin.reset();
 			Vector3 pos = Game.Player.cachedTransform.position + Game.Player.cachedTransform.forward * (i + 5) * 2;
-			pos.y = 1;
+			pos.y = Coin.HEIGHT;
 			coin.Spawn(pos);
 			spawndedCoins++;
 
@@ -910,23 +910,23 @@ public class EnvironmentManager : MonoBehaviour {
 	public Vector3 GetRandomPointFromPlayer(float max) {
 		Vector3 playerPos = Game.Player.cachedTransform.position;
 		Vector3 point = playerPos + ColliderUtility.RandomDirection(UnityEngine.Random.Range(_camSize.y, _camSize.y));
-		Vector3 cloestPoint = _camBox.bounds.ClosestPoint(point);
-		cloestPoint.y = playerPos.y;
-		Vector3 penis = camTransform.InverseTransformPoint(cloestPoint);
-		Vector3 limits = new Vector3(Mathf.Clamp(penis.x, -bounds.x - max, bounds.x + max), Mathf.Clamp(penis.y, -bounds.y - max, bounds.y + max), penis.z);
-		Vector3 trasnfomred = camTransform.TransformPoint(limits);
-		trasnfomred.y = playerPos.y;
-		return trasnfomred;
+		Vector3 closestPoint = _camBox.bounds.ClosestPoint(point);
+		closestPoint.y = playerPos.y;
+		Vector3 localPoint = camTransform.InverseTransformPoint(closestPoint);
+		Vector3 limits = new Vector3(Mathf.Clamp(localPoint.x, -bounds.x - max, bounds.x + max), Mathf.Clamp(localPoint.y, -bounds.y - max, bounds.y + max), localPoint.z);
+		Vector3 worldPoint = camTransform.TransformPoint(limits);
+		worldPoint.y = playerPos.y;
+		return worldPoint;
 	}
 	public Vector3 GetRocketPoint(float max) {
 		Vector3 playerPos = Game.Player.cachedTransform.position;
 		Vector3 dir = ColliderUtility.RandomDirection(1);
 		Vector3 point = playerPos + dir * _camSize.y;
-		Vector3 cloestPoint = _camBox.bounds.ClosestPoint(point);
-		cloestPoint = point;
-		cloestPoint.y = playerPos.y;
-		Vector3 localPenis = camTransform.InverseTransformPoint(cloestPoint);
-		Vector3 limits = new Vector3(Mathf.Clamp(localPenis.x, -bounds.x, bounds.x), Mathf.Clamp(localPenis.y, -bounds.y, bounds.y), localPenis.z);
+		Vector3 closestPoint = _camBox.bounds.ClosestPoint(point);
+		closestPoint = point;
+		closestPoint.y = playerPos.y;
+		Vector3 localPoint = camTransform.InverseTransformPoint(closestPoint);
+		Vector3 limits = new Vector3(Mathf.Clamp(localPoint.x, -bounds.x, bounds.x), Mathf.Clamp(localPoint.y, -bounds.y, bounds.y), localPoint.z);
 		limits += dir * max;
 		Vector3 newWorldPos = camTransform.TransformPoint(limits);
 		newWorldPos.y = playerPos.y;
@@ -937,10 +937,10 @@ public class EnvironmentManager : MonoBehaviour {
 		Vector3 playerPos = Game.Player.cachedTransform.position;
 		Vector3 dir = Game.Player.cachedTransform.forward;
 		Vector3 point = playerPos + dir * _camSize.y;
-		Vector3 cloestPoint = _camBox.bounds.ClosestPoint(point);
-		cloestPoint.y = playerPos.y;
-		Vector3 localPenis = camTransform.InverseTransformPoint(cloestPoint);
-		Vector3 limits = new Vector3(Mathf.Clamp(localPenis.x, -bounds.x, bounds.x), Mathf.Clamp(localPenis.y, -bounds.y, bounds.y), localPenis.z);
+		Vector3 closestPoint = _camBox.bounds.ClosestPoint(point);
+		closestPoint.y = playerPos.y;
+		Vector3 localPoint = camTransform.InverseTransformPoint(closestPoint);
+		Vector3 limits = new Vector3(Mathf.Clamp(localPoint.x, -bounds.x, bounds.x), Mathf.Clamp(localPoint.y, -bounds.y, bounds.y), localPoint.z);
 		limits += dir * max;
 		Vector3 newWorldPos = camTransform.TransformPoint(limits);
 		newWorldPos.y = playerPos.y;
@@ -952,8 +952,7 @@ public class EnvironmentManager : MonoBehaviour {
 		Vector3 dir = UnityEngine.Random.value < 0.5f ? Game.Player.cachedTransform.forward : ColliderUtility.RandomDirection(1);
 		Vector3 point = playerPos + dir * _camSize.y;
 		point.y = playerPos.y;
-		Vector3 localPenis = camTransform.InverseTransformPoint(point);
-		return localPenis;
+		return camTransform.InverseTransformPoint(point);
 	}
 
 	public Vector3 ToWorld(Vector3 local) {

@@ -191,7 +191,7 @@ public class Rocket : EnvironmentObject {
         currentTorque = 0f;
         //add initial force
         _body.AddForce( cachedTransform.forward * engineForce * 0.05f );
-        Invoke( "SetLayer", Game.Environment.isPowerUpEnabled ? 0.5f : 0.5f );
+        Invoke( "SetLayer", 0.5f );
         body.angularDrag = defAngularDrag;
         additionalDrag = 0f;
         expired = false;
@@ -199,16 +199,16 @@ public class Rocket : EnvironmentObject {
 
         // When currentTheme is 6, the cane replaces the default mesh. _meshTransform is pointed at
         // the visible one so that reset, Disable and DisableMesh act on it.
-        bool isTrafficLight = Game.Environment.proceduralGround.currentTheme == 6;
+        bool useCane = Game.Environment.proceduralGround.currentTheme == 6;
 
-        cane.SetActive(isTrafficLight);
-        defaultMesh.SetActive(!isTrafficLight);
+        cane.SetActive(useCane);
+        defaultMesh.SetActive(!useCane);
 
-        _meshTransform = isTrafficLight ? cane.transform : defaultMesh.transform;
+        _meshTransform = useCane ? cane.transform : defaultMesh.transform;
 
         _meshTransform.SetParent(cachedTransform);
 
-        if(isTrafficLight) {
+        if(useCane) {
             canePos.Restore();
         } else{
             defaultPos.Restore();
@@ -307,7 +307,7 @@ public class Rocket : EnvironmentObject {
             Vector3 pos = cachedTransform.position;
 
             // ease the drag back towards its base value
-            currentDrag = Mathf.Lerp( currentDrag, drag, Time.fixedDeltaTime * 3 ) + additionalDrag;;
+            currentDrag = Mathf.Lerp( currentDrag, drag, Time.fixedDeltaTime * 3 ) + additionalDrag;
 
             // While isLancherOnBreak is set, additionalDrag grows by 0.3 per second up to about
             // 0.6, and rockets that are off camera are reset.
@@ -335,12 +335,12 @@ public class Rocket : EnvironmentObject {
             // power-up. LerpAngle then covers fixedDeltaTime*currentTorque of the remaining gap;
             // for example, 0.02*5 gives 10% per step.
             currentTorque = !Game.Environment.isPowerUpEnabled ? Mathf.MoveTowards(currentTorque, torque, Time.deltaTime * 5 ) : 5;
-            float addEuler = Mathf.LerpAngle( cachedTransform.eulerAngles.y, _targetEuler, Time.fixedDeltaTime * currentTorque );
+            float newEuler = Mathf.LerpAngle( cachedTransform.eulerAngles.y, _targetEuler, Time.fixedDeltaTime * currentTorque );
             _direction = cachedTransform.TransformDirection( Vector3.forward );
 
             body.drag = currentDrag;
             _body.AddForce( _direction * engineForce * Time.fixedDeltaTime );
-            cachedTransform.rotation = Quaternion.Euler( new Vector3( 0, addEuler, 0 ) );
+            cachedTransform.rotation = Quaternion.Euler( new Vector3( 0, newEuler, 0 ) );
         }
     }
 

@@ -90,7 +90,7 @@ public class Tile : MonoBehaviour {
             c = grid.Random();
 
             if (i > 100) {
-                Debug.Log(string.Format("{0}", name));
+                Debug.Log(name);
                 break;
             }
         }
@@ -109,7 +109,7 @@ public class Tile : MonoBehaviour {
             c = grid.Random();
 
             if (i > 100) {
-                Debug.Log(string.Format("{0}", name));
+                Debug.Log(name);
                 break;
             }
         }
@@ -131,7 +131,7 @@ public class Tile : MonoBehaviour {
 
             if (i > 100)
             {
-                Debug.Log(string.Format("{0}", name));
+                Debug.Log(name);
                 break;
             }
         }
@@ -152,30 +152,30 @@ public class Tile : MonoBehaviour {
             c = _grid.Random();
 
             if (i > 100) {
-                Debug.Log(string.Format("{0}", name));
+                Debug.Log(name);
                 break;
             }
         }
         c.occupied = true;
         o.parentCell = c;
         o.cachedTransform.position = GetCellPointAwayFromPlayer(c);
-        int a = 0;
+        int angle = 0;
         switch(Random.Range(0, 4))
         {
             case 0:
-                a = 45;
+                angle = 45;
                 break;
             case 1:
-                a = -45;
+                angle = -45;
                 break;
             case 2:
-                a = 135;
+                angle = 135;
                 break;
             case 3:
-                a = -135;
+                angle = -135;
                 break;
         }
-        o.cachedTransform.eulerAngles = new Vector3(0, a, 0);
+        o.cachedTransform.eulerAngles = new Vector3(0, angle, 0);
     }
 
     public void AttachObstacles(Obstacle[] obstacles, int count) {
@@ -197,8 +197,8 @@ public class Tile : MonoBehaviour {
         var size = 4;
         _grid = new Cell[size * size];
 
-        var size2 = GetComponent<MeshFilter>().sharedMesh.bounds.extents.x;
-        var step = size2 * 2 / (size);
+        var halfSize = GetComponent<MeshFilter>().sharedMesh.bounds.extents.x;
+        var step = halfSize * 2 / (size);
 
         int index = 0;
 
@@ -208,7 +208,7 @@ public class Tile : MonoBehaviour {
         {
             for (int y = 0; y < size; y++)
             {
-                _grid[index] = new Cell(new Vector3(x * step - size2 + step / 2, 0, y * step - size2 + step / 2), step);
+                _grid[index] = new Cell(new Vector3(x * step - halfSize + step / 2, 0, y * step - halfSize + step / 2), step);
                 index++;
             }
         }
@@ -224,23 +224,23 @@ public class Tile : MonoBehaviour {
 
         layout = Random.Range(0, group.layouts.Count);
 
-        var layoutIndex = group.layouts[layout];
-        for (int i = 0; i < layoutIndex.objects.Length; i++)
+        var chosenLayout = group.layouts[layout];
+        for (int i = 0; i < chosenLayout.objects.Length; i++)
         {
-            ProceduralGround.Layout.LayoutObject data = layoutIndex.objects[i];
+            ProceduralGround.Layout.LayoutObject data = chosenLayout.objects[i];
 
             Obstacle g = group.pool[i];
 
             if (g.obstacleType == Obstacle.Type.Coin)
             {
-                g._coin.reset();
-                g._coin.isActive = true;
+                g.coin.reset();
+                g.coin.isActive = true;
 
             }
             else if (g.obstacleType == Obstacle.Type.Chest)
             {
                 g.chest.reset();
-                g.Hide(Game.score < 10 ? true : false);
+                g.Hide(Game.score < 10);
             }
             else if(g.obstacleType == Obstacle.Type.Launcher)
             {
