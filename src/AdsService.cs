@@ -460,8 +460,7 @@ public class AdsService : MonoBehaviour
 			}
 			else if (AdsService.EARN_COINS.Equals(location))
 			{
-				int x = 25;
-				Game.UI.gameOverScreen.BurstCoins(x);
+				Game.UI.gameOverScreen.BurstCoins(25);
 				Game.Instance.interstitialCount = 0;
 			}
 		}
