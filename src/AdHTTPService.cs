@@ -39,11 +39,11 @@ public class AdHTTPService : MonoBehaviour {
         
     }
 
-    public void OnApplicationPause(bool flag)
+    public void OnApplicationPause(bool pauseStatus)
     {
-        // flag is true when the app goes to the background, so the cache is refreshed before the
+        // pauseStatus is true when the app goes to the background, so the cache is refreshed before the
         // next resume.
-        if(flag)
+        if(pauseStatus)
         {
             FetchDataFromServer();            
         }

@@ -102,9 +102,9 @@ public class ChartboostController : BaseController {
 		Chartboost.cacheInterstitial(CBLocation.locationFromName(location));
 	}
 
-	public void didInitialize(bool obj)
+	public void didInitialize(bool initialized)
 	{
-		if(obj){
+		if(initialized){
 			if(this.interstitialAdsOnBootup && PlayerPrefs.GetInt("removeads", 0) == 0){
 				StartCoroutine(LoadInterstitial(CBLocation.Startup));
 				CacheVideo(AdsService.EARN_COINS);

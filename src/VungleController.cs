@@ -41,7 +41,7 @@ public class VungleController : BaseController
         AdsService.SharedInstance().PauseAudio();
 	}
 		
-	private void Vungle_onAdFinishedEvent (AdFinishedEventArgs obj)
+	private void Vungle_onAdFinishedEvent (AdFinishedEventArgs args)
 	{
         AdsService.SharedInstance().ResumeAudio();
         this.CallOnAdComplete(this.location);
