@@ -602,11 +602,11 @@ public class InterfaceUtilily : MonoBehaviour {
                     float[] others = Array.FindAll(original, (float n) => n != original[i] && n > 0);
                     coef /= (others.Length + 1);
                     for (int j = 0; j < others.Length; j++) {
-                        int num = Array.FindIndex(original, (float n) => n == others[j]);
-                        if (original[num] >= coef)
-                            original[num] -= coef;
+                        int index = Array.FindIndex(original, (float n) => n == others[j]);
+                        if (original[index] >= coef)
+                            original[index] -= coef;
                         else {
-                            coef += original[num];
+                            coef += original[index];
                         }
                     }
                     coef = Mathf.Abs(sum - FindSum(original));
