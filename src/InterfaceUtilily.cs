@@ -387,11 +387,11 @@ public class InterfaceUtilily : MonoBehaviour {
     }
 
     public static GameObject Copy(GameObject source) {
-        return Instantiate(source, source.transform.position, source.transform.rotation) as GameObject;
+        return Instantiate(source, source.transform.position, source.transform.rotation);
     }
 
     public static GameObject Copy(GameObject source, string name) {
-        var result = Instantiate(source, source.transform.position, source.transform.rotation) as GameObject;
+        var result = Instantiate(source, source.transform.position, source.transform.rotation);
         result.name = name;
         return result;
     }

@@ -18,7 +18,7 @@ public class Thrower : MonoBehaviour {
                 transform.position = ray.GetPoint(0);
 
                 Rigidbody clone;
-                clone = Instantiate(projectile, transform.position, transform.rotation) as Rigidbody;
+                clone = Instantiate(projectile, transform.position, transform.rotation);
                 clone.gameObject.SetActive(true);
 
                 // Add velocity to the bullet
@@ -28,7 +28,7 @@ public class Thrower : MonoBehaviour {
         else if (Input.GetMouseButtonDown(0))
         {
             Rigidbody clone;
-            clone = Instantiate(projectile, transform.position, transform.rotation) as Rigidbody;
+            clone = Instantiate(projectile, transform.position, transform.rotation);
 
             // Add velocity to the bullet
             clone.AddForce(transform.TransformDirection(Vector3.forward) * force);
