@@ -138,8 +138,7 @@ public class Dragger : MonoBehaviour
 				distance = mode == Mode.Isometris ? hit.point.y : hit.distance;
 				pressedMouse = mode == Mode.Isometris ? Helper.ProjectIsometricRay().GetPoint(distance) : Helper.RaycastFromScreenCenter().point;
 				_spring.connectedBody = hitBody;
-				Vector3 connectedAnchor = draggedTransform.InverseTransformPoint(hit.point);
-				_spring.connectedAnchor = connectedAnchor;
+				_spring.connectedAnchor = draggedTransform.InverseTransformPoint(hit.point);
 				// At a fifth of unit length, the normal sets half the rope's width.
 				hookNormal = hit.normal / 5;
 			}
