@@ -387,11 +387,11 @@ public class InterfaceUtilily : MonoBehaviour {
     }
 
     public static GameObject Copy(GameObject source) {
-        return Instantiate(source, source.transform.position, source.transform.rotation) as GameObject;
+        return Instantiate(source, source.transform.position, source.transform.rotation);
     }
 
     public static GameObject Copy(GameObject source, string name) {
-        var result = Instantiate(source, source.transform.position, source.transform.rotation) as GameObject;
+        var result = Instantiate(source, source.transform.position, source.transform.rotation);
         result.name = name;
         return result;
     }
@@ -602,11 +602,11 @@ public class InterfaceUtilily : MonoBehaviour {
                     float[] others = Array.FindAll(original, (float n) => n != original[i] && n > 0);
                     coef /= (others.Length + 1);
                     for (int j = 0; j < others.Length; j++) {
-                        int num = Array.FindIndex(original, (float n) => n == others[j]);
-                        if (original[num] >= coef)
-                            original[num] -= coef;
+                        int index = Array.FindIndex(original, (float n) => n == others[j]);
+                        if (original[index] >= coef)
+                            original[index] -= coef;
                         else {
-                            coef += original[num];
+                            coef += original[index];
                         }
                     }
                     coef = Mathf.Abs(sum - FindSum(original));
