@@ -261,14 +261,12 @@ namespace ZALTANO
 
         public override void Show(bool animate = true)
         {
-            System.Action a = () => { };
-            Show(a, animate);
+            Show(() => { }, animate);
         }
 
         public override void Hide(bool animate = true)
         {
-            System.Action a = () => { };
-            Hide(a, animate);
+            Hide(() => { }, animate);
         }
 
         //Called when element shows or hidden completely.
