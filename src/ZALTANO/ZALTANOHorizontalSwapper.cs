@@ -250,9 +250,8 @@ namespace ZALTANO
         {
             Array.Sort(indexes, (a, b) =>
             {
-                Vector3 d = container.localPosition;
-                float d2 = Math.Abs(d.x - (-(imageSize.x / 2f) - a * imageSize.x));
-                return d2.CompareTo(Math.Abs(container.localPosition.x - (-(imageSize.x / 2f) - b * imageSize.x)));
+                float distanceA = Math.Abs(container.localPosition.x - (-(imageSize.x / 2f) - a * imageSize.x));
+                return distanceA.CompareTo(Math.Abs(container.localPosition.x - (-(imageSize.x / 2f) - b * imageSize.x)));
             });
             return indexes[0];
         }
