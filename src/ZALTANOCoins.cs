@@ -80,7 +80,7 @@ public class ZALTANOCoins : ZALTANO.ZALTANOElement
             r.SetParent(coin.parent);
             r.localScale = new Vector3(1, 1, 1);
 
-            coinPool[i] = new Coin(r, emitTarget, coin.GetComponent<RectTransform>(), emissionSpeed + Random.Range(0, speedVariation), OnCoinReached);
+            coinPool[i] = new Coin(r, emitTarget, coin, emissionSpeed + Random.Range(0, speedVariation), OnCoinReached);
         }
     }
 
@@ -134,7 +134,7 @@ public class ZALTANOCoins : ZALTANO.ZALTANOElement
 
         steps = Mathf.Clamp(steps, 1, poolSize);
 
-        step = (to + from - to) / steps;
+        step = from / steps;
         rest = from % steps;
 
         StartCoroutine(Emission(steps));
